@@ -1,0 +1,10 @@
+public class UndoActionData
+{
+    public string action;
+    public string data;
+    public UndoActionData(string Action, string Data)
+    {
+        action = Action;
+        data = Data;
+    }
+}
