@@ -3,8 +3,6 @@ using System.Collections;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.SceneManagement;
-using AssetBundles;
 using UnityEngine.EventSystems;
 using System.Collections.Generic;
 
