@@ -1,8 +1,9 @@
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 using System.Linq;
 using Parabox.CSG;
 using UnityEngine;
 using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Job 29: Parabox.CSG's Union, Subtract and Intersect on two objects' meshes.
 
