@@ -84,8 +84,8 @@ namespace UnityEngine
                 double X = x, Y = y, Z = z, W = w;
                 double r12 = 2 * (Y * Z - W * X), r02 = 2 * (X * Z + W * Y), r22 = 1 - 2 * (X * X + Y * Y);
                 double r10 = 2 * (X * Y + W * Z), r11 = 1 - 2 * (X * X + Z * Z), r20 = 2 * (X * Z - W * Y), r00 = 1 - 2 * (Y * Y + Z * Z);
-                double ex = Math.Asin(Math.Clamp(-r12, -1, 1)), ey, ez;
-                if (Math.Abs(r12) < 0.999999) { ey = Math.Atan2(r02, r22); ez = Math.Atan2(r10, r11); }
+                double cx = Math.Sqrt(r02 * r02 + r22 * r22), ex = Math.Atan2(-r12, cx), ey, ez;
+                if (cx > 1e-4) { ey = Math.Atan2(r02, r22); ez = Math.Atan2(r10, r11); }
                 else { ey = Math.Atan2(-r20, r00); ez = 0; }
                 return new Vector3(Norm(ex), Norm(ey), Norm(ez));
             }
@@ -95,7 +95,7 @@ namespace UnityEngine
         {
             double d = Math.Round(rad * 180.0 / Math.PI, 4) % 360.0;
             if (d < 0) d += 360.0;
-            return d >= 360.0 ? 0f : (float)d;
+            return d >= 360.0 ? 0f : (float)(d + 0.0);
         }
 
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(

@@ -36,7 +36,8 @@ namespace UnityEngine
         public static void Lift(int i) { var f = fingers.FirstOrDefault(t => t.fingerId == i); next[i] = (next.TryGetValue(i, out var n) ? n.pos : f.position, TouchPhase.Ended); }
         /// <summary>Host API: Escape is released in the next frame.</summary>
         public static void PressEscape() => escapeNext = true;
-        public static bool IsDown(int i) => fingers.Any(t => t.fingerId == i);
+        /// <summary>Host API: finger i is no longer down, without an Ended frame.</summary>
+        public static void Forget(int i) { fingers.RemoveAll(t => t.fingerId == i); next.Remove(i); }
 
         internal static void Clear() { fingers = new List<Touch>(); next.Clear(); escape = escapeNext = false; }
 

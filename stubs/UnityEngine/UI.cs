@@ -140,7 +140,9 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public Material material;
+        Material own;
+        // Without a material of its own a graphic uses the default UI material.
+        public Material material { get => own ?? (own = new Material(Shader.Find("UI/Default")) { name = "Default UI Material" }); set => own = value; }
     }
 
     public class Image : Graphic
