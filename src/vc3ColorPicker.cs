@@ -164,7 +164,7 @@ public class vc3ColorPicker : MonoBehaviour {
         SetAxisFromColour(DefaultColor);
 
 
-        // Text that does not parse becomes 0. The value is floored and, in ZeroTo255 mode, divided
+        // Text that does not parse becomes 0. In ZeroTo255 mode the value is floored and divided
         // by 255, so "128.7" gives 128/255 ≈ 0.502. Only red changes; green and blue come from the
         // swatch.
         InputRed.GetComponent<InputField>().onEndEdit.AddListener((string call) =>
@@ -174,8 +174,7 @@ public class vc3ColorPicker : MonoBehaviour {
             {
                 r = 0f;
             }
-            r = Mathf.Floor(r);
-            if (Mode == ScaleMode.ZeroTo255) r /= 255;
+            if (Mode == ScaleMode.ZeroTo255) r = Mathf.Floor(r) / 255;
             Color col = CurrentColour.GetComponent<Image>().color;
             Color newColor = new Color(r, col.g, col.b);
             SetAxisFromColour(newColor);
@@ -188,8 +187,7 @@ public class vc3ColorPicker : MonoBehaviour {
             {
                 g = 0f;
             }
-            g = Mathf.Floor(g);
-            if (Mode == ScaleMode.ZeroTo255) g /= 255;
+            if (Mode == ScaleMode.ZeroTo255) g = Mathf.Floor(g) / 255;
             Color col = CurrentColour.GetComponent<Image>().color;
             Color newColor = new Color(col.r, g, col.b);
             SetAxisFromColour(newColor);
@@ -202,8 +200,7 @@ public class vc3ColorPicker : MonoBehaviour {
             {
                 b = 0f;
             }
-            b = Mathf.Floor(b);
-            if (Mode == ScaleMode.ZeroTo255) b /= 255;
+            if (Mode == ScaleMode.ZeroTo255) b = Mathf.Floor(b) / 255;
             Color col = CurrentColour.GetComponent<Image>().color;
             Color newColor = new Color(col.r, col.g, b);
             SetAxisFromColour(newColor);
@@ -219,8 +216,7 @@ public class vc3ColorPicker : MonoBehaviour {
             {
                 h = 0f;
             }
-            h = Mathf.Floor(h);
-            if (Mode == ScaleMode.ZeroTo255) h /= 255;
+            if (Mode == ScaleMode.ZeroTo255) h = Mathf.Floor(h) / 255;
             Color col = CurrentColour.GetComponent<Image>().color;
             float hue, sat, val; Color.RGBToHSV(col, out hue, out sat, out val);
             hue = h;
@@ -236,8 +232,7 @@ public class vc3ColorPicker : MonoBehaviour {
             {
                 s = 0f;
             }
-            s = Mathf.Floor(s);
-            if (Mode == ScaleMode.ZeroTo255) s /= 255;
+            if (Mode == ScaleMode.ZeroTo255) s = Mathf.Floor(s) / 255;
             Color col = CurrentColour.GetComponent<Image>().color;
             float hue, sat, val; Color.RGBToHSV(col, out hue, out sat, out val);
             sat = s;
@@ -253,8 +248,7 @@ public class vc3ColorPicker : MonoBehaviour {
             {
                 v = 0f;
             }
-            v = Mathf.Floor(v);
-            if (Mode == ScaleMode.ZeroTo255) v /= 255;
+            if (Mode == ScaleMode.ZeroTo255) v = Mathf.Floor(v) / 255;
             Color col = CurrentColour.GetComponent<Image>().color;
             float hue, sat, val; Color.RGBToHSV(col, out hue, out sat, out val);
             val = v;
@@ -448,11 +442,11 @@ public class vc3ColorPicker : MonoBehaviour {
     }
 
     /// <summary>
-    /// When Mode is ZeroTo255 each field gets a four-decimal fraction. Otherwise it gets
+    /// When Mode is ZeroToOne each field gets a four-decimal fraction. Otherwise it gets
     /// floor(x*255), so 0.5 becomes 127. Alpha always comes from axis3val1, not from the arguments.
     /// </summary>
     public void UpdateColourNumericValues(float r, float g, float b, float h, float s, float v) {
-        if (Mode == ScaleMode.ZeroTo255) {
+        if (Mode == ScaleMode.ZeroToOne) {
             InputRed.GetComponent<InputField>().text = r.ToString("F4");
             InputGreen.GetComponent<InputField>().text = g.ToString("F4");
             InputBlue.GetComponent<InputField>().text = b.ToString("F4");
