@@ -808,11 +808,13 @@ public class UICanvasController : MonoBehaviour {
             Camera.main.transform.position = new Vector3(EW_Position, currentPosition.y, currentPosition.z);
         else if (currentPosition.x <= -EW_Position)
             Camera.main.transform.position = new Vector3(-EW_Position, currentPosition.y, currentPosition.z);
+        currentPosition = Camera.main.transform.position;
 
         if (currentPosition.y >= FC_Position + 1)
             Camera.main.transform.position = new Vector3(currentPosition.x, FC_Position + 1 - .1f, currentPosition.z);
         else if (currentPosition.y <= -FC_Position)
             Camera.main.transform.position = new Vector3(currentPosition.x, -FC_Position + .1f, currentPosition.z);
+        currentPosition = Camera.main.transform.position;
 
         if (currentPosition.z >= NS_Position)
             Camera.main.transform.position = new Vector3(currentPosition.x, currentPosition.y, NS_Position - .1f);
