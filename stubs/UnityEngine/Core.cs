@@ -119,7 +119,7 @@ namespace UnityEngine
         {
             var map = new Dictionary<Object, Object>();
             var copy = CloneTree(this, null, map);
-            foreach (var pair in map) if (pair.Key is Component c) ((Component)pair.Value).CopyFields(c, map);
+            foreach (var pair in map) if (pair.Key is Component c && !(c is Transform)) ((Component)pair.Value).CopyFields(c, map);
             copy.name = name + "(Clone)";
             if (copy.activeInHierarchy && copy.InScene)
                 foreach (var g in Engine.Subtree(copy).Where(g => g.activeInHierarchy).ToList()) foreach (var c in g.components.ToList()) Engine.Activate(g, c);

@@ -218,7 +218,6 @@ namespace UnityEngine.Networking
     public class UnityWebRequest
     {
         public const string kHttpVerbGET = "GET";
-        static readonly System.Net.Http.HttpClient client = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(20) };
         readonly string url;
         public DownloadHandler downloadHandler;
         public bool isDone { get; private set; }
@@ -234,6 +233,8 @@ namespace UnityEngine.Networking
         {
             try
             {
+                // A new client each time takes the current default proxy (http_proxy).
+                using var client = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(20) };
                 using var response = client.GetAsync(url).GetAwaiter().GetResult();
                 responseCode = (long)response.StatusCode;
                 if (!response.IsSuccessStatusCode) { isHttpError = true; error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase; }
