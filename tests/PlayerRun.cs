@@ -17,6 +17,33 @@ public sealed class PlayerRun : IDisposable
         if (mode != null) Open(mode, id, more);
     }
 
+    // The sample app data (stubs/data) copied to the data folder, and the model server stand-in
+    // serving stubs/models, reached through the default proxy as http_proxy does.
+    static readonly string Stubs = FindStubs();
+    public static readonly StringWriter ServerLog = new StringWriter();
+    static ModelServer server;
+
+    static string FindStubs()
+    {
+        var dir = AppContext.BaseDirectory;
+        while (!Directory.Exists(Path.Combine(dir, "stubs", "data"))) dir = Path.GetDirectoryName(dir);
+        return Path.Combine(dir, "stubs");
+    }
+
+    public static PlayerRun WithData(bool serverUp = true)
+    {
+        server ??= new ModelServer(0, Path.Combine(Stubs, "models"), ServerLog);
+        System.Net.Http.HttpClient.DefaultProxy = new System.Net.WebProxy("http://127.0.0.1:" + (serverUp ? server.Port : 1));
+        var run = new PlayerRun(null);
+        foreach (var file in Directory.GetFiles(Path.Combine(Stubs, "data"), "*", SearchOption.AllDirectories))
+        {
+            var target = Path.Combine(run.Data, Path.GetRelativePath(Path.Combine(Stubs, "data"), file));
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            System.IO.File.Copy(file, target);
+        }
+        return run;
+    }
+
     public PlayerRun Open(string mode, string id = "demo", params string[] more)
     {
         var args = new[] { "--data", Data, "--mode", mode, "--id", id, "--length", "12", "--width", "10", "--height", "9" };

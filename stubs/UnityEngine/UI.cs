@@ -212,7 +212,7 @@ namespace UnityEngine.UI
             int i = 0;
             foreach (Transform child in transform)
             {
-                if (!child.gameObject.activeSelf) continue;
+                if (!child.gameObject.activeSelf || Engine.pendingDestroy.Contains(child.gameObject)) continue;
                 int col = i % constraintCount, row = i / constraintCount;
                 child.localPosition = new Vector3(cellSize.x / 2 + col * (cellSize.x + spacing.x), -cellSize.y / 2 - row * (cellSize.y + spacing.y), 0);
                 if (child is RectTransform r) r.sizeDelta = cellSize;
