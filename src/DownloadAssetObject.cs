@@ -349,7 +349,7 @@ public class DownloadAssetObject : MonoBehaviour
             }
         }
 
-        if (newFurniture != null)
+        if (newFurniture != null && Input.touchCount > 0)
         {
             //setting gameobject scale and colliders
             newFurniture.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -408,7 +408,7 @@ public class DownloadAssetObject : MonoBehaviour
         beginDragSuccess = true;
         checkTouch = false;
 
-        if (delete)
+        if (delete || Input.touchCount == 0)
         {
             if (autoFitWithWall.Contains(objectType) && GameObject.Find("Brush_" + newFurniture.name) != null)
             {

@@ -11,18 +11,6 @@ public class CatalogueTests
 {
     static bool Locked(string item) => Find(item).transform.GetChild(0).gameObject.activeSelf;
     static Material Floor => Find("floor").GetComponent<Renderer>().sharedMaterial;
-    static Transform[] Objects => Find("RoomObjects").transform.Cast<Transform>().ToArray();
-
-    static PlayerRun OpenList(string category, bool serverUp = true)
-    {
-        var run = WithData(serverUp).Open("New");
-        run.Run("call UICanvasController.OpenCloseIcons insertObject", "wait 1.1", $"call ListController.OpenCategory @{category}");
-        return run;
-    }
-
-    // Holds a finger on a list item until its bundle loads, moves it to the drop point and lifts it.
-    static void Insert(PlayerRun run, string item, string drop) =>
-        run.Run($"touch @{item} Began", "frames 8", $"touch {drop} Moved", "touch " + drop.Split(',')[0] + "," + (int.Parse(drop.Split(',')[1]) + 2) + " Moved", $"touch {drop} Ended", "frames 2");
 
     [Fact]
     public void FloorDesignsComeFromTheirBundles()
@@ -107,7 +95,7 @@ public class CatalogueTests
     public void InsertedObjectsStandOnTheFloorAtTheirElevationOrInTheirWall()
     {
         using var run = OpenList("Furniture");
-        Insert(run, "Chair", "340,180");
+        run.Insert("Chair", "340,180");
         var chair = Assert.Single(Objects);
         Assert.Equal(-45f, chair.position.y);
         Assert.Equal(9.3f, chair.position.x, 0);
@@ -115,11 +103,11 @@ public class CatalogueTests
         Assert.True(Object.FindObjectOfType<UndoActions>().UndoButtonInteractable());
 
         run.Run("call ListController.OpenCategory @Decor");
-        Insert(run, "Shelf", "300,150");
+        run.Insert("Shelf", "300,150");
         Assert.Equal(-22.5f, Objects[1].position.y);
 
         run.Run("call ListController.OpenCategory @Openings");
-        Insert(run, "Door", "340,305");
+        run.Insert("Door", "340,305");
         var door = Objects[2];
         Assert.Equal(62f, door.position.z);
         Assert.Equal(90f, door.eulerAngles.y);
@@ -134,9 +122,9 @@ public class CatalogueTests
     public void DropsOverUiOffAWallOrBeforeLoadingAreDiscarded()
     {
         using var run = OpenList("Openings");
-        Insert(run, "Door", "340,180");
+        run.Insert("Door", "340,180");
         run.Run("call ListController.OpenCategory @Furniture");
-        Insert(run, "Chair", "100,100");
+        run.Insert("Chair", "100,100");
         run.Run("touch @Chair Began", "frames 5", "touch @Chair Ended", "frames 10");
         Assert.Empty(Objects);
         Assert.Equal(0, Find("tragetNorthWall").transform.childCount);
@@ -150,10 +138,10 @@ public class CatalogueTests
         run.Run("touch @Window Began", "frames 8", "touch @Window Ended", "frames 2");
         Assert.Empty(Objects);
         run.Run("call Window/ObjectsDrag.OpenDownloadPopup", "call DownloadAssetObject.DownloadYes", "frames 2");
-        Insert(run, "Window", "330,305");
-        Insert(run, "Door", "425,200");
+        run.Insert("Window", "330,305");
+        run.Insert("Door", "425,200");
         run.Run("call ListController.OpenCategory @Furniture");
-        Insert(run, "Table", "300,150");
+        run.Insert("Table", "300,150");
         run.Run("call SaveDesign.SaveRoom", "wait 4");
         var names = Objects.Select(t => t.name).ToArray();
 

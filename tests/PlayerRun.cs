@@ -59,6 +59,21 @@ public sealed class PlayerRun : IDisposable
         return Output.ToString();
     }
 
+    public static PlayerRun OpenList(string category, bool serverUp = true)
+    {
+        var run = WithData(serverUp).Open("New");
+        run.Run("call UICanvasController.OpenCloseIcons insertObject", "wait 1.1", $"call ListController.OpenCategory @{category}");
+        return run;
+    }
+
+    // Holds a finger on a list item until its bundle loads, moves it to the drop point and lifts it.
+    public void Insert(string item, string drop)
+    {
+        var xy = drop.Split(',');
+        Run($"touch @{item} Began", "frames 15", $"touch {drop} Moved", $"touch {xy[0]},{int.Parse(xy[1]) + 2} Moved", $"touch {drop} Ended", "frames 2");
+    }
+
+    public static Transform[] Objects => Find("RoomObjects").transform.Cast<Transform>().ToArray();
     public static GameObject Find(string name) => Host.Find(name);
     public static string Text(string name) => Find(name).GetComponent<Text>().text;
     public static bool Active(string name) => Find(name).activeInHierarchy;

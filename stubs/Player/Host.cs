@@ -57,9 +57,9 @@ public class Host
         messages.Add(() => Object.FindObjectOfType<ApplyImage>().LoadCameraImage(result));
     }
 
-    public void Frame()
+    public void Frame(Action events = null)
     {
-        Engine.Step();
+        Engine.Step(events);
         var pending = messages.ToList(); messages.Clear();
         foreach (var m in pending) m();
     }
@@ -106,36 +106,38 @@ public class Host
             case "frames": for (int i = int.Parse(rest); i > 0 && !Ended; i--) Frame(); break;
             case "wait": for (int i = (int)Math.Ceiling(F(rest) / Time.deltaTime - 1e-3); i > 0 && !Ended; i--) Frame(); break;
             case "touch":
-                var parts = rest.Split(' ');
-                int count = parts.Length / 2;
-                for (int i = 0; i < count; i++) Input.SetFinger(i, ScreenPoint(parts[2 * i]), Enum.Parse<TouchPhase>(parts[2 * i + 1]));
+                // Object names may hold spaces: a point runs up to its phase word.
+                int count = 0; var point = new List<string>();
+                foreach (var word in rest.Split(' '))
+                    if (point.Count > 0 && Enum.TryParse<TouchPhase>(word, out var phase)) { Input.SetFinger(count++, ScreenPoint(string.Join(" ", point)), phase); point.Clear(); }
+                    else point.Add(word);
                 for (int i = count; i < 3; i++) Input.Forget(i);
                 Frame();
                 break;
             case "key": Input.PressEscape(); Frame(); break;
-            case "call": Call(rest); Frame(); break;
+            case "call": Frame(() => Call(rest)); break;
             case "type":
                 var t = rest.Split(' ', 2);
                 var field = Find(t[0]).GetComponent<InputField>();
-                field.text = t.Length > 1 ? t[1] : "";
-                field.onEndEdit.Invoke(field.text);
-                Frame();
+                Frame(() => { field.text = t.Length > 1 ? t[1] : ""; field.onEndEdit.Invoke(field.text); });
                 break;
             case "set":
                 var s = rest.Split(' ');
                 var target = Find(s[0]);
-                if (target.GetComponent<Slider>() is Slider slider) slider.value = F(s[1]); else target.GetComponent<Scrollbar>().value = F(s[1]);
-                Frame();
+                if (!target.activeInHierarchy) throw new ArgumentException(s[0] + " is not active");
+                Frame(() => { if (target.GetComponent<Slider>() is Slider slider) slider.value = F(s[1]); else target.GetComponent<Scrollbar>().value = F(s[1]); });
                 break;
             case "press":
             case "release":
                 var pressed = Find(rest);
                 var data = new PointerEventData(EventSystem.current) { position = ScreenPoint("@" + rest) };
                 if (words[0] == "press") Input.SetFinger(0, data.position, TouchPhase.Began); else Input.Lift(0);
-                foreach (var c in pressed.components.ToList())
-                    if (words[0] == "press" && c is IPointerDownHandler d) d.OnPointerDown(data);
-                    else if (words[0] == "release" && c is IPointerUpHandler u) u.OnPointerUp(data);
-                Frame();
+                Frame(() =>
+                {
+                    foreach (var c in pressed.components.ToList())
+                        if (words[0] == "press" && c is IPointerDownHandler d) d.OnPointerDown(data);
+                        else if (words[0] == "release" && c is IPointerUpHandler u) u.OnPointerUp(data);
+                });
                 break;
             case "show": Show(Find(rest), 0); break;
             default: throw new ArgumentException("unknown command " + words[0]);
@@ -144,12 +146,10 @@ public class Host
 
     void Call(string rest)
     {
-        var parts = rest.Split(' ', 2);
-        var path = parts[0];
-        string objectName = null;
-        if (path.Contains('/')) { objectName = path.Substring(0, path.IndexOf('/')); path = path.Substring(objectName.Length + 1); }
-        var typeName = path.Substring(0, path.LastIndexOf('.'));
-        var methodName = path.Substring(typeName.Length + 1);
+        // [Name/]Type.Method [ARG]; the name may hold '/' and spaces.
+        var m = System.Text.RegularExpressions.Regex.Match(rest, @"^(?:(.+?)/)?(\w+)\.(\w+)(?: (.*))?$");
+        string objectName = m.Groups[1].Success ? m.Groups[1].Value : null, typeName = m.Groups[2].Value, methodName = m.Groups[3].Value;
+        var parts = m.Groups[4].Success ? new[] { "", m.Groups[4].Value } : new[] { "" };
         var type = typeof(EditWall).Assembly.GetTypes().Concat(typeof(Object).Assembly.GetTypes()).First(t => t.Name == typeName);
         var target = objectName != null ? Find(objectName).GetComponent(type)
             : Engine.objects.Where(g => g.InScene).OrderByDescending(g => g.activeInHierarchy).SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType);

@@ -195,6 +195,7 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal object waitingOn;
         internal float waitUntil;
+        internal int frame;
         internal bool done;
     }
 
@@ -354,6 +355,7 @@ namespace UnityEngine
 
         internal static void Advance(Coroutine c)
         {
+            c.frame = Time.frameCount;
             try
             {
                 if (!c.routine.MoveNext()) { c.done = true; return; }
@@ -365,6 +367,7 @@ namespace UnityEngine
 
         static bool Ready(Coroutine c)
         {
+            if (c.frame >= Time.frameCount) return false;
             switch (c.waitingOn)
             {
                 case WaitForSeconds _: return Time.time >= c.waitUntil - 1e-4f;
@@ -374,24 +377,33 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Host API: runs one frame: Start of new scripts, physics, Update, coroutines, then pending destroys.</summary>
-        public static void Step()
+        /// <summary>Host API: runs one frame: Start of new scripts, physics, the UI events that the host hands
+        /// in (as the EventSystem sends them, first), Update, coroutines, LateUpdate, then pending destroys.</summary>
+        public static void Step(Action events = null)
         {
             Time.frameCount++;
             Time.time += Time.deltaTime;
             Input.BeginFrame();
+            StartNew();
+            Rigidbody.Simulate();
+            events?.Invoke();
+            foreach (var m in Scripts().Where(m => m.started).ToList()) if (Live(m)) Call(m, "Update");
+            foreach (var c in coroutines.ToList()) if (!c.done && Ready(c)) Advance(c);
+            coroutines.RemoveAll(c => c.done);
+            StartNew();
+            foreach (var m in Scripts().Where(m => m.started).ToList()) if (Live(m)) Call(m, "LateUpdate");
+            FlushDestroys();
+            Input.EndFrame();
+        }
+
+        static void StartNew()
+        {
             for (bool again = true; again;)
             {
                 again = false;
                 foreach (var m in Scripts().Where(m => !m.started && Live(m)).ToList())
                     if (!m.started && Live(m)) { m.started = true; again = true; Call(m, "Start"); }
             }
-            Rigidbody.Simulate();
-            foreach (var m in Scripts().Where(m => m.started).ToList()) if (Live(m)) Call(m, "Update");
-            foreach (var c in coroutines.ToList()) if (!c.done && Ready(c)) Advance(c);
-            coroutines.RemoveAll(c => c.done);
-            FlushDestroys();
-            Input.EndFrame();
         }
 
         internal static void FlushDestroys()

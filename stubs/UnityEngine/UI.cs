@@ -201,13 +201,13 @@ namespace UnityEngine.UI
         public static void ForceUpdateCanvases() { }
     }
 
-    /// <summary>Places the active children of its object in a grid each frame, from the top left.</summary>
+    /// <summary>Places the active children of its object in a grid at the end of each frame, from the top left.</summary>
     public class GridLayoutGroup : UIBehaviour
     {
         public Vector2 cellSize = new Vector2(100, 100), spacing = Vector2.zero;
         public int constraintCount = 2;
 
-        void Update()
+        void LateUpdate()
         {
             int i = 0;
             foreach (Transform child in transform)
