@@ -95,7 +95,7 @@ namespace UnityEngine
     public sealed class Rigidbody : Component
     {
         public float drag, angularDrag;
-        public bool freezeRotation, useGravity = true;
+        public bool freezeRotation;
         float speed;
 
         internal static void Simulate()

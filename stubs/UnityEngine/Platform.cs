@@ -224,7 +224,6 @@ namespace UnityEngine.Networking
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get; private set; }
         public string error { get; private set; }
-        public long responseCode { get; private set; }
         public float downloadProgress => isDone ? 1f : -1f;
 
         public UnityWebRequest(string url, string method) { this.url = url; }
@@ -236,8 +235,7 @@ namespace UnityEngine.Networking
                 // A new client each time takes the current default proxy (http_proxy).
                 using var client = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(20) };
                 using var response = client.GetAsync(url).GetAwaiter().GetResult();
-                responseCode = (long)response.StatusCode;
-                if (!response.IsSuccessStatusCode) { isHttpError = true; error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase; }
+                if (!response.IsSuccessStatusCode) { isHttpError = true; error = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase; }
                 else downloadHandler?.Receive(response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult());
             }
             catch (Exception e) when (e is System.Net.Http.HttpRequestException || e is System.Threading.Tasks.TaskCanceledException || e is System.Net.Sockets.SocketException)

@@ -170,7 +170,6 @@ namespace UnityEngine
             }
             set { current = value; owned = true; }
         }
-        public Material[] materials => new[] { material };
         public Bounds bounds
         {
             get
@@ -233,7 +232,7 @@ namespace UnityEngine
                 for (int x = 0; x < w; x++)
                 {
                     var c = cam.backgroundColor;
-                    if (Physics.Cast(scene, cam.ScreenPointToRay(new Vector3(x + 0.5f, y + 0.5f)), out var hit))
+                    if (Physics.Cast(scene, cam.ScreenPointToRay(new Vector3(x + 0.5f, y + 0.5f, 0)), out var hit))
                     {
                         var m = hit.collider.GetComponent<Renderer>()?.sharedMaterial;
                         if (m != null) c = m.color;
