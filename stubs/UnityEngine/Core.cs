@@ -267,15 +267,15 @@ namespace UnityEngine
             set => localRotation = parentField == null ? value : Quaternion.Inverse(parentField.rotation) * value;
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 lossyScale => parentField == null ? localScale : Vector3.Scale(parentField.lossyScale, localScale);
-        public Vector3 forward => rotation * Vector3.forward;
+        internal Vector3 lossyScale => parentField == null ? localScale : Vector3.Scale(parentField.lossyScale, localScale);
+        internal Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 TransformPoint(Vector3 p)
         {
             var l = localPosition + localRotation * Vector3.Scale(localScale, p);
             return parentField == null ? l : parentField.TransformPoint(l);
         }
-        public Vector3 InverseTransformPoint(Vector3 w)
+        internal Vector3 InverseTransformPoint(Vector3 w)
         {
             var p = parentField == null ? w : parentField.InverseTransformPoint(w);
             p = Quaternion.Inverse(localRotation) * (p - localPosition);

@@ -150,7 +150,7 @@ namespace UnityEngine
     {
         JsonElement[] assets;
 
-        public static AssetBundle LoadFromMemory(byte[] data)
+        internal static AssetBundle LoadFromMemory(byte[] data)
         {
             try
             {

@@ -24,8 +24,8 @@ namespace UnityEngine
         internal int[] RawTriangles => tris;
         public void Clear() { verts = norms = new Vector3[0]; uvs = new Vector2[0]; cols = new Color[0]; tris = new int[0]; }
 
-        /// <summary>Host API: a box mesh from min to max with Unity's cube layout (24 vertices, clockwise faces).</summary>
-        public static Mesh Box(Vector3 min, Vector3 max)
+        /// <summary>A box mesh from min to max with Unity's cube layout (24 vertices, clockwise faces).</summary>
+        internal static Mesh Box(Vector3 min, Vector3 max)
         {
             var v = new Vector3[24]; var n = new Vector3[24]; var u = new Vector2[24]; var t = new int[36];
             var c = (min + max) * 0.5f; var e = (max - min) * 0.5f;
@@ -73,7 +73,7 @@ namespace UnityEngine
         void Resize(int w, int h) { this.width = w; this.height = h; pixels = Enumerable.Repeat(Color.white, w * h).ToArray(); }
 
         public Color GetPixel(int x, int y) => pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-        public void SetPixel(int x, int y, Color c) => pixels[y * width + x] = c;
+        internal void SetPixel(int x, int y, Color c) => pixels[y * width + x] = c;
         public void Compress(bool highQuality) { }
 
         public bool LoadImage(byte[] data)
@@ -108,7 +108,7 @@ namespace UnityEngine
             return s.ToArray();
         }
 
-        public byte[] EncodeToPNG()
+        internal byte[] EncodeToPNG()
         {
             using var s = new MemoryStream();
             new StbImageWriteSharp.ImageWriter().WritePng(Rgba(), width, height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, s);
@@ -213,7 +213,7 @@ namespace UnityEngine
             var origin = ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane));
             return new Ray(origin, orthographic ? transform.forward : origin - transform.position);
         }
-        public Vector3 WorldToScreenPoint(Vector3 w)
+        internal Vector3 WorldToScreenPoint(Vector3 w)
         {
             var l = Quaternion.Inverse(transform.rotation) * (w - transform.position);
             float h = HalfHeight(l.z);
