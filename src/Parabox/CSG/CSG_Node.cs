@@ -47,19 +47,16 @@ namespace Parabox.CSG
 			return a;
 		}
 
+		/// <summary>
+		/// a − b is the inside-out union of a turned inside out with b.
+		/// </summary>
 		public static CSG_Node Subtract(CSG_Node a1, CSG_Node b1)
 		{
 			CSG_Node a = a1.Clone();
-			CSG_Node b = b1.Clone();
 			a.Invert();
-			a.ClipTo(b);
-			b.ClipTo(a);
-			b.Invert();
-			b.ClipTo(a);
-			b.Invert();
-			a.Build(b.AllPolygons());
-			a.Invert();
-			return a;
+			CSG_Node result = Union(a, b1);
+			result.Invert();
+			return result;
 		}
 
 		public static CSG_Node Intersect(CSG_Node a1, CSG_Node b1)
