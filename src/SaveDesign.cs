@@ -279,7 +279,7 @@ public class SaveDesign : MonoBehaviour
         {
             Camera.main.transform.position = camPrePosition; 
             Camera.main.transform.eulerAngles = camPreRotation;
-			Camera.main.fieldOfView = Mathf.Clamp( 55, camPreFieldView, 70 );
+			Camera.main.fieldOfView = Mathf.Clamp( camPreFieldView, 20, 70 );
             UploadServer();
         }
         StartCoroutine(Delay( 0.5f ));

@@ -142,6 +142,7 @@ public class CameraWallTests
     public void PickedColourPaintsTheWallUnderTheBucket()
     {
         using var run = new PlayerRun();
+        Assert.False(Find("undo").GetComponent<Button>().interactable);
         run.Run("call EditWall.OpenEditWallOptions", "call EditWall.OpenColorPicker", "type InputGreen 0", "type InputBlue 0", "call vc3ColorPicker.okButton");
         Assert.Equal(new Color(1, 0, 0, 1), ImageColor("bucket"));
         Paint(run, "@northWall");

@@ -117,6 +117,11 @@ public class RoomObjectTests
         Assert.Equal(table.GetComponent<MeshCollider>().bounds.max.y, vase.GetComponent<MeshCollider>().bounds.min.y, 2);
         Assert.Null(vase.GetComponent<Rigidbody>());
         Assert.True(Interactable("placeObject") && Interactable("delete"));
+        vase.transform.position = new Vector3(-20, 0, 0);
+        run.Run("call UICanvasController.GetNewDimensions", "type newLength 18", "type newWidth 14", "type newHeight 11", "call UICanvasController.Ok");
+        Select(run, vase);
+        run.Run("call ObjectControllerFunctions.PlaceObject", "wait 6");
+        Assert.Equal(Find("floor").GetComponent<BoxCollider>().bounds.max.y, vase.GetComponent<MeshCollider>().bounds.min.y, 2);
     }
 
     [Fact]
@@ -176,6 +181,9 @@ public class RoomObjectTests
         Assert.Equal(chair.transform.position + new Vector3(3, 0, 3), copy.position);
         Assert.Equal(chair.transform.localScale, copy.localScale);
         Assert.NotEqual(chair.name, copy.name);
+        var p = Camera.main.WorldToScreenPoint(copy.GetComponent<Renderer>().bounds.max - Vector3.one); // the copy's corner that the chair leaves clear
+        Assert.DoesNotContain("exception", run.Run($"touch {p.x},{p.y} Began", $"touch {p.x},{p.y} Ended"));
+        Assert.True(copy.GetComponent<ObjectController>().thisObject && Outlined(copy.gameObject));
         run.Run("call UndoActions.DoUndoAction", "frames 1");
         Assert.Equal(2, Objects.Length);
     }

@@ -51,8 +51,10 @@ public class StartSaveExitTests
         Object.FindObjectOfType<ApplyColor>().ChangeColor("northWall", new Color(1, 0, 0, 1));
         Camera.main.transform.position = new Vector3(10, 5, -20);
         Camera.main.transform.rotation = Quaternion.Euler(10, 30, 0);
+        Camera.main.fieldOfView = 49;
         run.Run("call SaveDesign.SaveRoom", "wait 4");
         Assert.Equal(new Vector3(10, 5, -20), Camera.main.transform.position);
+        Assert.Equal(49f, Camera.main.fieldOfView);
         Assert.True(File.Exists(run.File("demo/screenShot.jpg")));
 
         run.Open("Clone");

@@ -162,7 +162,8 @@ namespace UnityEngine
             for (var t = src.GetType(); t != null && t != typeof(Object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.Name == nameof(owner) || f.FieldType == typeof(GameObject) && f.DeclaringType == typeof(Component)) continue;
+                    // A clone's scripts get their own Awake and Start, as any new object's do.
+                    if (f.Name == nameof(owner) || f.FieldType == typeof(GameObject) && f.DeclaringType == typeof(Component) || t == typeof(MonoBehaviour)) continue;
                     bool engine = t.Assembly == typeof(Object).Assembly;
                     if (!engine && !(f.IsPublic && !f.IsNotSerialized || f.IsDefined(typeof(SerializeField)))) continue;
                     if (f.IsInitOnly && !engine) continue;

@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics: box and mesh colliders, Physics.Raycast (nearest hit on an
 // enabled collider of an active object; mesh colliders hit front faces, as Unity's default) and a
-// plain gravity for Rigidbody (falls until its bounds meet another enabled collider below it).
+// plain gravity for Rigidbody (falls until its bounds meet another enabled collider below it; a small
+// overlap from above is pushed out on top).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -114,11 +115,13 @@ namespace UnityEngine
             {
                 var o = c.bounds;
                 bool overlap = o.min.x < b.max.x && o.max.x > b.min.x && o.min.z < b.max.z && o.max.z > b.min.z;
-                if (overlap && o.max.y <= b.min.y + 1e-3f) floorTop = Math.Max(floorTop, o.max.y);
+                // A collider the object sinks into from above, less deep than to any side of it, pushes it out on top.
+                float sink = o.max.y - b.min.y, side = Math.Min(Math.Min(o.max.x - b.min.x, b.max.x - o.min.x), Math.Min(o.max.z - b.min.z, b.max.z - o.min.z));
+                if (overlap && (sink <= 1e-3f || sink < side && o.min.y < b.min.y)) floorTop = Math.Max(floorTop, o.max.y);
             }
             speed += 9.81f * Time.deltaTime;
             float drop = Math.Min(speed * Time.deltaTime, b.min.y - floorTop);
-            if (drop <= 1e-5f) { speed = 0; return; }
+            if (Math.Abs(drop) <= 1e-5f) { speed = 0; return; }
             transform.position -= new Vector3(0, drop, 0);
         }
 
