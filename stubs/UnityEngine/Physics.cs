@@ -114,10 +114,10 @@ namespace UnityEngine
             foreach (var c in Physics.Colliders().Where(c => !own.Contains(c)))
             {
                 var o = c.bounds;
-                bool overlap = o.min.x < b.max.x && o.max.x > b.min.x && o.min.z < b.max.z && o.max.z > b.min.z;
-                // A collider the object sinks into from above, less deep than to any side of it, pushes it out on top.
+                // side > 0: the two overlap seen from above. A collider the object sinks into from above, less
+                // deep than to any side of it, pushes it out on top.
                 float sink = o.max.y - b.min.y, side = Math.Min(Math.Min(o.max.x - b.min.x, b.max.x - o.min.x), Math.Min(o.max.z - b.min.z, b.max.z - o.min.z));
-                if (overlap && (sink <= 1e-3f || sink < side && o.min.y < b.min.y)) floorTop = Math.Max(floorTop, o.max.y);
+                if (side > 0 && (sink <= 1e-3f || sink < side && o.min.y < b.min.y)) floorTop = Math.Max(floorTop, o.max.y);
             }
             speed += 9.81f * Time.deltaTime;
             float drop = Math.Min(speed * Time.deltaTime, b.min.y - floorTop);
