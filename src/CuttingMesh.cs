@@ -99,9 +99,11 @@ public class CuttingMesh : MonoBehaviour
     {
         //get walls
         walls = GameObject.FindGameObjectsWithTag("Wall");
-        // CutCube pairs the two arrays by index, so walls needs at least as many entries as
-        // tragetWalls.
+        // CutCube pairs the two arrays by index; the tag searches keep no order, so both are
+        // sorted by name (eastWall, northWall, ... and tragetEastWall, tragetNorthWall, ...).
         tragetWalls = GameObject.FindGameObjectsWithTag("TragetWall");
+        System.Array.Sort(walls, (a, b) => string.CompareOrdinal(a.name, b.name));
+        System.Array.Sort(tragetWalls, (a, b) => string.CompareOrdinal(a.name, b.name));
 
         //get brush
         brush = GameObject.Find("Brush");
@@ -157,8 +159,8 @@ public class CuttingMesh : MonoBehaviour
                 walls[index].AddComponent<MeshCollider>();
                 brushMesh.name = walls[index].name;
 
-                //destroy temp wall
-                Destroy(tempWall.GetComponent<MeshFilter>().mesh);
+                //destroy temp wall; its last mesh is now the wall's, so it is only detached
+                tempWall.GetComponent<MeshFilter>().sharedMesh = null;
                 Destroy(tempWall);
             }
             else

@@ -139,7 +139,8 @@ namespace UnityEngine
         Mesh current;
         bool owned;
         public Mesh sharedMesh { get => current; set { current = value; owned = false; } }
-        // The first read after a shared mesh was set hands out the filter's own copy.
+        // The first read after a shared mesh was set hands out the filter's own copy; a mesh set
+        // through mesh is already the filter's own, so reading it back gives that mesh.
         public Mesh mesh
         {
             get
@@ -148,7 +149,7 @@ namespace UnityEngine
                 owned = true;
                 return current;
             }
-            set { current = value; owned = false; }
+            set { current = value; owned = true; }
         }
         internal override void OnCloned() => owned = false;
     }
