@@ -135,6 +135,7 @@ public class AddFloorDesign : MonoBehaviour
                     showMessage.enabled = false;
                 }
             }
+            uwr.Dispose();
             StartCoroutine(FindObjectOfType<DownloadAssetObject>().DownloadAsset(URL, textureName));
         }
         Resources.UnloadUnusedAssets();

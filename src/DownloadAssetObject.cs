@@ -103,7 +103,7 @@ public class DownloadAssetObject : MonoBehaviour
         List<RaycastResult> results = new List<RaycastResult>();
         EventSystem.current.RaycastAll(eventData, results);
 
-        return results[0].gameObject.layer != 5 ? true : false;
+        return results.Count > 0 && results[0].gameObject.layer != 5 ? true : false;
     }
 
     //to disable the drag script in objects
@@ -214,6 +214,7 @@ public class DownloadAssetObject : MonoBehaviour
             string getUrl = "http://models.example/api/v1/3d/service/designer/addModel/" + designerId + "?modelName=" + model.name;
             UnityWebRequest getUWR = new UnityWebRequest(getUrl, UnityWebRequest.kHttpVerbGET);
             yield return getUWR.SendWebRequest();
+            getUWR.Dispose();
             stopUIInteraction.SetActive(false);
         }
         Resources.UnloadUnusedAssets();
@@ -273,7 +274,9 @@ public class DownloadAssetObject : MonoBehaviour
             string getUrl = "http://models.example/api/v1/3d/service/designer/addModel/" + designerId + "?modelName=" + name;
             UnityWebRequest getUWR = new UnityWebRequest(getUrl, UnityWebRequest.kHttpVerbGET);
             yield return getUWR.SendWebRequest();
+            getUWR.Dispose();
         }
+        uwr.Dispose();
     }
 
     bool checkTouch;
@@ -410,7 +413,7 @@ public class DownloadAssetObject : MonoBehaviour
 
         if (delete || Input.touchCount == 0)
         {
-            if (autoFitWithWall.Contains(objectType) && GameObject.Find("Brush_" + newFurniture.name) != null)
+            if (autoFitWithWall.Contains(objectType) && newFurniture != null && GameObject.Find("Brush_" + newFurniture.name) != null)
             {
                 Destroy(GameObject.Find("Brush_" + newFurniture.name));
             }
@@ -771,6 +774,7 @@ public class DownloadAssetObject : MonoBehaviour
                         showMessage.enabled = false;
                     }
                 }
+                uwr.Dispose();
                 yield return StartCoroutine(DownloadAsset(URL, roomObject.objectType));
             }
 
@@ -891,7 +895,8 @@ public class DownloadAssetObject : MonoBehaviour
         Transform children = roomObjects.transform;
         foreach (Transform child in children)
         {
-            Destroy(child.gameObject.GetComponent<MeshFilter>().mesh);
+            if (child.gameObject.GetComponent<MeshFilter>() != null)
+                Destroy(child.gameObject.GetComponent<MeshFilter>().mesh);
             Destroy(child.gameObject);
             Destroy(GameObject.Find("Brush_" + child.gameObject.name));
         }

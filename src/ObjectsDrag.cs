@@ -53,7 +53,7 @@ public class ObjectsDrag : MonoBehaviour
                 FindObjectOfType<DownloadAssetObject>().Drag();
             }
 				
-			if (touch.phase == TouchPhase.Ended && !isScroll )
+			if ((touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) && !isScroll )
 			{	
 				roomObject.GetComponent<Image>().color = Color.white;
 				FindObjectOfType<DownloadAssetObject>().EndDrag();

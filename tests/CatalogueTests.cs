@@ -129,6 +129,11 @@ public class CatalogueTests
         Assert.Empty(Objects);
         Assert.Equal(0, Find("tragetNorthWall").transform.childCount);
         Assert.DoesNotContain(Engine.objects, g => g.name.StartsWith("Object_"));
+        File.WriteAllText(run.File("3DModels/Door"), "broken");
+        Assert.DoesNotContain("exception", run.Run("call ListController.OpenCategory @Openings", "touch @Door Began", "frames 8", "touch @Door Ended", "wait 4"));
+        run.Run("call ListController.OpenCategory @Furniture");
+        run.Insert("Chair", "340,180");
+        Assert.Single(Objects);
     }
 
     [Fact]

@@ -47,6 +47,8 @@ public class CsgTests
     {
         var wall = Box(Vector3.zero, new Vector3(10, 10, 2));
         var hole = Box(Vector3.zero, new Vector3(2, 2, 5));
+        var holeMesh = hole.GetComponent<MeshFilter>().sharedMesh;
+        holeMesh.normals = new Vector3[0]; holeMesh.uv = new Vector2[0]; // a mesh without them
         var mesh = CSG.Subtract(wall, hole);
         Assert.Equal(0, Crossings(mesh, new Vector3(0.1f, 0.2f, -10), Vector3.forward));
         Assert.Equal(2, Crossings(mesh, new Vector3(3.37f, 2.11f, -10), Vector3.forward));

@@ -215,7 +215,7 @@ namespace UnityEngine.Networking
     public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     /// <summary>The request runs to its end when it is sent (game time does not pass while it loads).</summary>
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         public const string kHttpVerbGET = "GET";
         readonly string url;
@@ -227,6 +227,8 @@ namespace UnityEngine.Networking
         public float downloadProgress => isDone ? 1f : -1f;
 
         public UnityWebRequest(string url, string method) { this.url = url; }
+        // The request holds nothing once it is done (its HttpClient is disposed in SendWebRequest).
+        public void Dispose() { }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {

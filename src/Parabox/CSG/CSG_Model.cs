@@ -26,7 +26,8 @@ namespace Parabox.CSG
 		/// <summary>
 		/// Requires a MeshFilter. Positions and normals go through the object's Transform, so the
 		/// model is in world space. When the colour array is missing or its length differs from the
-		/// vertex count, every vertex is white.
+		/// vertex count, every vertex is white; a missing normal or uv array (Unity gives an empty
+		/// one) gives zero normals or uvs in the same way.
 		/// </summary>
 		public CSG_Model(GameObject go)
 		{
@@ -44,8 +45,8 @@ namespace Parabox.CSG
 			for(int i = 0; i < v.Length; i++)
 			{
 				vertices.Add(new CSG_Vertex((t.TransformPoint(v[i])), 
-											 t.TransformDirection(n[i]), 
-											 u == null ? Vector2.zero : u[i], 
+											 (n == null || n.Length != vc) ? Vector3.zero : t.TransformDirection(n[i]), 
+											 (u == null || u.Length != vc) ? Vector2.zero : u[i], 
 											 (c == null || c.Length != vc) ? Color.white : c[i]));
 			}			
 			
