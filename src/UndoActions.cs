@@ -263,7 +263,7 @@ public class UndoActions : MonoBehaviour
             FindObjectOfType<SaveDesign>().isCapture = false;
             Resources.UnloadUnusedAssets();
         }
-        undoButton.interactable = true;
+        undoButton.interactable = UndoButtonInteractable();//The stack was already released, so it may be empty.
     }
     #endregion
 
@@ -364,6 +364,8 @@ public class UndoActions : MonoBehaviour
             FindObjectOfType<TransformObject>().DisplayDimension();//Function in the TransformObject class to display changed dimensions.
             FindObjectOfType<TransformObject>().SetObjectSliderValues();//Function in the TransformObject class to set the sliders as previous state.
         }
+        FindObjectOfType<SaveDesign>().isSaved = false;
+        FindObjectOfType<SaveDesign>().isCapture = false;
         undoButton.interactable = true;
     }
 
@@ -418,7 +420,7 @@ public class UndoActions : MonoBehaviour
         FindObjectOfType<CuttingMesh>().CutCube();//Resize and recreate walls.
         FindObjectOfType<SaveDesign>().isSaved = false;
         FindObjectOfType<SaveDesign>().isCapture = false;
-        undoButton.interactable = true;
+        undoButton.interactable = UndoButtonInteractable();//The stack was already released, so it may be empty.
     }
     #endregion
     //This function removes all undo datas if it have any transform change data as per the count.

@@ -202,6 +202,12 @@ public class RoomObjectTests
         run.Run("call UndoActions.DoUndoAction", "wait 1");
         Assert.Equal(door.name, Objects[1].name);
         Assert.True(Holed(9.33f, -20));
+        run.Run("call SaveDesign.SaveRoom", "wait 4");
+        run.Open("Clone");
+        Select(run, Objects[1].gameObject);
+        run.Run("call ObjectControllerFunctions.DeleteObject", "call ObjectControllerFunctions.Yes", "frames 3", "call UndoActions.DoUndoAction", "wait 1");
+        Assert.Equal(2, Objects.Length);
+        Assert.False(Interactable("undo")); // the only entry was undone
     }
 
     [Fact]
@@ -248,5 +254,9 @@ public class RoomObjectTests
         run.Run("call UndoActions.DoUndoAction", "frames 2");
         Assert.Empty(Objects);
         Assert.False(Interactable("undo"));
+        run.Run("call UICanvasController.OpenCloseIcons insertObject", "wait 1.1", "call ListController.OpenCategory @Openings");
+        run.Insert("Door", "340,305");
+        run.Run("call UndoActions.DoUndoAction", "wait 1");
+        Assert.False(Interactable("undo")); // a wall object's insert, undone after a wait
     }
 }
