@@ -165,8 +165,8 @@ public class vc3ColorPicker : MonoBehaviour {
 
 
         // Text that does not parse becomes 0. In ZeroTo255 mode the value is floored and divided
-        // by 255, so "128.7" gives 128/255 ≈ 0.502. Only red changes; green and blue come from the
-        // swatch.
+        // by 255, so "128.7" gives 128/255 ≈ 0.502. Only red changes; green, blue and alpha come
+        // from the swatch.
         InputRed.GetComponent<InputField>().onEndEdit.AddListener((string call) =>
         {
             float r;
@@ -176,7 +176,7 @@ public class vc3ColorPicker : MonoBehaviour {
             }
             if (Mode == ScaleMode.ZeroTo255) r = Mathf.Floor(r) / 255;
             Color col = CurrentColour.GetComponent<Image>().color;
-            Color newColor = new Color(r, col.g, col.b);
+            Color newColor = new Color(r, col.g, col.b, col.a);
             SetAxisFromColour(newColor);
         });
 
@@ -189,7 +189,7 @@ public class vc3ColorPicker : MonoBehaviour {
             }
             if (Mode == ScaleMode.ZeroTo255) g = Mathf.Floor(g) / 255;
             Color col = CurrentColour.GetComponent<Image>().color;
-            Color newColor = new Color(col.r, g, col.b);
+            Color newColor = new Color(col.r, g, col.b, col.a);
             SetAxisFromColour(newColor);
         });
 
@@ -202,12 +202,12 @@ public class vc3ColorPicker : MonoBehaviour {
             }
             if (Mode == ScaleMode.ZeroTo255) b = Mathf.Floor(b) / 255;
             Color col = CurrentColour.GetComponent<Image>().color;
-            Color newColor = new Color(col.r, col.g, b);
+            Color newColor = new Color(col.r, col.g, b, col.a);
             SetAxisFromColour(newColor);
         });
 
-        // Hue is replaced while the swatch's current saturation and value are kept by converting
-        // the swatch to HSV and back. In ZeroTo255 mode hue also uses 255 as its full scale, so
+        // Hue is replaced while the swatch's current saturation, value and alpha are kept by
+        // converting the swatch to HSV and back. In ZeroTo255 mode hue also uses 255 as its full scale, so
         // "128" gives ≈ 0.502.
         InputHue.GetComponent<InputField>().onEndEdit.AddListener((string call) =>
         {
@@ -221,6 +221,7 @@ public class vc3ColorPicker : MonoBehaviour {
             float hue, sat, val; Color.RGBToHSV(col, out hue, out sat, out val);
             hue = h;
             Color newColor = Color.HSVToRGB(hue, sat, val);
+            newColor.a = col.a;
             SetAxisFromColour(newColor);
         });
 
@@ -237,6 +238,7 @@ public class vc3ColorPicker : MonoBehaviour {
             float hue, sat, val; Color.RGBToHSV(col, out hue, out sat, out val);
             sat = s;
             Color newColor = Color.HSVToRGB(hue, sat, val);
+            newColor.a = col.a;
             SetAxisFromColour(newColor);
         });
 
@@ -253,17 +255,19 @@ public class vc3ColorPicker : MonoBehaviour {
             float hue, sat, val; Color.RGBToHSV(col, out hue, out sat, out val);
             val = v;
             Color newColor = Color.HSVToRGB(hue, sat, val);
+            newColor.a = col.a;
             SetAxisFromColour(newColor);
         });
 
         // Accepts exactly six or eight characters in RRGGBB or RRGGBBAA form; any other length,
-        // including a leading '#', is ignored. Non-hex characters make int.Parse throw. Example:
+        // including a leading '#', or a non-hex character is ignored. Example:
         // "FF8000" gives (1, 0.502, 0, 1).
         InputHex.GetComponent<InputField>().onEndEdit.AddListener((string call) =>
         {
             string hex = InputHex.GetComponent<InputField>().text;
             Debug.Log(hex.Length);
             if (hex.Length != 6 && hex.Length != 8) return;
+            if (!System.Text.RegularExpressions.Regex.IsMatch(hex, "^[0-9A-Fa-f]+$")) return;
             string r = hex.Substring(0, 2);
             string g = hex.Substring(2, 2);
             string b = hex.Substring(4, 2);
@@ -579,9 +583,9 @@ public class vc3ColorPicker : MonoBehaviour {
                 break;
         }
 
-        // Only the alpha knob moves; axis3val1 is not changed here, so UpdateColour keeps the
-        // previous alpha.
+        // The alpha knob and axis3val1 both take the colour's alpha.
         Axis3Knob.GetComponent<RectTransform>().localPosition = new Vector3(col.a * axis3_max, axis3_knob_pos.y, axis1_knob_pos.z);
+        axis3val1 = col.a;
         UpdateColour();
 
     }

@@ -164,8 +164,9 @@ public class CameraWallTests
         Assert.Equal("127", Find("InputGreen").GetComponent<InputField>().text);
         run.Run("type InputHex FF8000");
         Assert.Equal(new Color(1, 128 / 255f, 0, 1), ImageColor("CurrentColour"));
-        run.Run("type InputRed 51.9");
+        run.Run("type InputHex FF800080", "type InputRed 51.9");
         Assert.Equal(0.2f, ImageColor("CurrentColour").r, 3);
+        Assert.Equal(128 / 255f, ImageColor("CurrentColour").a, 3); // the hex alpha, kept by a channel edit
         run.Run("call vc3ColorPicker.SwitchMode");
         Assert.Equal("0 - 1", Text("ModeText"));
         Assert.Equal("0.2000", Find("InputRed").GetComponent<InputField>().text);
