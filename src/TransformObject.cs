@@ -8,6 +8,7 @@ public class TransformObject : MonoBehaviour
     private Vector3 initialScale;
     private Vector3 boxColiderSize;
     private Quaternion initialAngle;
+    private bool initialSaved, initialCapture;//The design's saved state when the panel took this object.
     private bool valueChange = true;
     [HideInInspector] public int changeCount;
     private bool sliderValueChange = true;
@@ -69,6 +70,8 @@ public class TransformObject : MonoBehaviour
 
         initialScale = roomObj.transform.localScale;
         initialAngle = roomObj.transform.rotation;
+        initialSaved = FindObjectOfType<SaveDesign>().isSaved;
+        initialCapture = FindObjectOfType<SaveDesign>().isCapture;
         resetButton.interactable = false;
 
         if (objProperty.autoFitWithWall)
@@ -627,8 +630,8 @@ public class TransformObject : MonoBehaviour
         SetObjectSliderValues();
         resetButton.interactable = false;
 
-        FindObjectOfType<SaveDesign>().isSaved = true;
-        FindObjectOfType<SaveDesign>().isCapture = true;
+        FindObjectOfType<SaveDesign>().isSaved = initialSaved;
+        FindObjectOfType<SaveDesign>().isCapture = initialCapture;
     }
     public void Ok()
     {
@@ -644,8 +647,8 @@ public class TransformObject : MonoBehaviour
         FindObjectOfType<UndoActions>().RemoveTransformChanges(changeCount);
         FindObjectOfType<UserGuide>().ObjectTransformController(false);
         changeCount = 0;
-        FindObjectOfType<SaveDesign>().isSaved = true;
-        FindObjectOfType<SaveDesign>().isCapture = true;
+        FindObjectOfType<SaveDesign>().isSaved = initialSaved;
+        FindObjectOfType<SaveDesign>().isCapture = initialCapture;
         roomObject.transform.localScale = initialScale;
         roomObject.transform.rotation = initialAngle;
         if (objectProperties.autoFitWithWall)

@@ -139,7 +139,9 @@ public class RoomObjectTests
         Assert.Equal(entries + 3, UndoCount);
         run.Run("call TransformObject.ResetObject");
         Assert.Equal(new Vector3(26, 26, 26), chair.transform.localScale);
+        Assert.False(Object.FindObjectOfType<SaveDesign>().isSaved); // the inserts before the panel are unsaved
         run.Run("call TransformObject.Cancel");
+        Assert.False(Object.FindObjectOfType<SaveDesign>().isSaved);
         Assert.Equal(entries, UndoCount);
         Assert.True(Active("objectControllerPanel") && !Active("objectTransformPanel"));
     }
