@@ -19,7 +19,8 @@ public class ApplyColor : MonoBehaviour
             material.color = color;
             material.SetColor("_SpecColor", color);
             material.SetFloat("_Shininess", 0.01f);
-            string wallColorValue = color[0] + "," + color[1] + "," + color[2] + "," + color[3];
+            System.Globalization.CultureInfo invariant = System.Globalization.CultureInfo.InvariantCulture;//a decimal comma would split the values
+            string wallColorValue = color[0].ToString(invariant) + "," + color[1].ToString(invariant) + "," + color[2].ToString(invariant) + "," + color[3].ToString(invariant);
             FindObjectOfType<SaveDesign>().GetWallMaterial(wallName, "Color", wallColorValue);
             FindObjectOfType<SaveDesign>().isSaved = false;
             FindObjectOfType<SaveDesign>().isCapture = false;

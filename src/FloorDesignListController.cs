@@ -32,9 +32,9 @@ public class FloorDesignListController : MonoBehaviour
         if (System.IO.File.Exists(filePath)) {
             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
             bf.Binder = new FloorDesignListBinder();
-            System.IO.FileStream file = System.IO.File.Open(filePath, System.IO.FileMode.Open);
-            FloorDesignListDatas data = (FloorDesignListDatas)bf.Deserialize(file);
-            file.Close();
+            FloorDesignListDatas data;
+            using (System.IO.FileStream file = System.IO.File.Open(filePath, System.IO.FileMode.Open))
+                data = (FloorDesignListDatas)bf.Deserialize(file);
             Dict = data.FloorDesignList;
             floorDesignsCategory = data.FloorDesignCategory;
 
@@ -50,7 +50,7 @@ public class FloorDesignListController : MonoBehaviour
             categoryContentPanel.transform.GetChild(0).gameObject.SetActive(false);
         }
         else {
-            floorDesignContentPanel.transform.GetChild(0).gameObject.SetActive(false);
+            categoryContentPanel.transform.GetChild(0).gameObject.SetActive(false);
             showMessage.text = "Floor designs list data file is missing!";
             StartCoroutine(ShowMessage(3f));
         }

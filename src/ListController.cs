@@ -34,9 +34,9 @@ public class ListController : MonoBehaviour
         if (File.Exists(tempPath))
         {
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream fileStreams = File.Open(tempPath, FileMode.Open);
-            ObjectsListData data = (ObjectsListData)bf.Deserialize(fileStreams);
-            fileStreams.Close();
+            ObjectsListData data;
+            using (FileStream fileStreams = File.Open(tempPath, FileMode.Open))
+                data = (ObjectsListData)bf.Deserialize(fileStreams);
 
             Dict = data.ObjectsList;
             objectCategory = data.objectsCategory;
@@ -61,7 +61,7 @@ public class ListController : MonoBehaviour
         }
         else
         {
-            objectContentPanel.transform.GetChild(0).gameObject.SetActive(false);
+            categoryContentPanel.transform.GetChild(0).gameObject.SetActive(false);
             showMessage.text = "Room objects list data file is missing!";
             StartCoroutine(ShowMessage(3));
         }

@@ -29,7 +29,9 @@ public class LoadDesign : MonoBehaviour
             FileStream fileStreams = File.Open(path, FileMode.Open);
             if (fileStreams.Length > 0)
             {
-                DesignDatas data = (DesignDatas)bf.Deserialize(fileStreams);
+                DesignDatas data;
+                try { data = (DesignDatas)bf.Deserialize(fileStreams); }
+                catch { fileStreams.Close(); throw; }//a file that can't be read is not left open
                 if (data.version <= version)
                 {
                     Vector3 userRoomD = new Vector3(data.userRoomDimension.x, data.userRoomDimension.y, data.userRoomDimension.z);
@@ -107,7 +109,8 @@ public class LoadDesign : MonoBehaviour
             {
                 tempMaterial.color = Color.white;
                 string[] c = item.value.Split(',');
-                Color tempColor = new Color(float.Parse(c[0]), float.Parse(c[1]), float.Parse(c[2]), float.Parse(c[3]));
+                System.Globalization.CultureInfo invariant = System.Globalization.CultureInfo.InvariantCulture;//ApplyColor writes the values so.
+                Color tempColor = new Color(float.Parse(c[0], invariant), float.Parse(c[1], invariant), float.Parse(c[2], invariant), float.Parse(c[3], invariant));
                 tempMaterial.mainTexture = null;
                 tempMaterial.name = item.wallName;
                 tempMaterial.color = tempColor;

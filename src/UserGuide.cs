@@ -121,8 +121,8 @@ public class UserGuide : MonoBehaviour {
         objectController.SetActive(false);
         objectNavigationController.SetActive(false);
         objectTransformController.SetActive(false);
-        insertObject.SetActive(false);
-        floorDesign.SetActive(false);
+        objectList.SetActive(false);
+        floorDesignList.SetActive(false);
 
         previewCameraControl.SetActive(false);
         previewMainMenu.SetActive(false);

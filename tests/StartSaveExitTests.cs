@@ -48,7 +48,7 @@ public class StartSaveExitTests
     public void SavedDesignReopensWithItsWallsAndCamera()
     {
         using var run = new PlayerRun("New", "demo", "--length", "20");
-        Object.FindObjectOfType<ApplyColor>().ChangeColor("northWall", new Color(1, 0, 0, 1));
+        Object.FindObjectOfType<ApplyColor>().ChangeColor("northWall", new Color(1, 0.5f, 0, 1));
         Camera.main.transform.position = new Vector3(10, 5, -20);
         Camera.main.transform.rotation = Quaternion.Euler(10, 30, 0);
         Camera.main.fieldOfView = 49;
@@ -57,9 +57,11 @@ public class StartSaveExitTests
         Assert.Equal(49f, Camera.main.fieldOfView);
         Assert.True(File.Exists(run.File("demo/screenShot.jpg")));
 
-        run.Open("Clone");
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE"); // a decimal comma
+        try { run.Open("Clone"); } finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
         Assert.Equal("Area: 200 sq ft", Text("area"));
-        Assert.Equal(new Color(1, 0, 0, 1), WallColor("northWall"));
+        Assert.Equal(new Color(1, 0.5f, 0, 1), WallColor("northWall"));
         Assert.Equal(Color.white, WallColor("southWall"));
         Assert.Equal(new Vector3(10, 5, -20), Camera.main.transform.position);
         Assert.Equal(30f, Camera.main.transform.eulerAngles.y, 2);
