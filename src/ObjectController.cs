@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -98,7 +99,7 @@ public class ObjectController : MonoBehaviour
                             {
                                 isBegan = true;
                                 roomObjectPosition = gameObject.transform.position;
-                                undoData = gameObject.name + "," + objectProperty.autoFitWithWall + "," + gameObject.transform.position.x + "," + gameObject.transform.position.y + "," + gameObject.transform.position.z;
+                                undoData = gameObject.name + "," + objectProperty.autoFitWithWall + "," + gameObject.transform.position.x.ToString(CultureInfo.InvariantCulture) + "," + gameObject.transform.position.y.ToString(CultureInfo.InvariantCulture) + "," + gameObject.transform.position.z.ToString(CultureInfo.InvariantCulture);
                             }
                         }
 

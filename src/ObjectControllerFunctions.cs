@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
@@ -343,7 +344,7 @@ public class ObjectControllerFunctions : MonoBehaviour
     {
         if (!longPressStart)
         {
-            string undoData = roomObj.name + "," + objectProperty.autoFitWithWall + "," + roomObj.transform.position.x + "," + roomObj.transform.position.y + "," + roomObj.transform.position.z;
+            string undoData = roomObj.name + "," + objectProperty.autoFitWithWall + "," + roomObj.transform.position.x.ToString(CultureInfo.InvariantCulture) + "," + roomObj.transform.position.y.ToString(CultureInfo.InvariantCulture) + "," + roomObj.transform.position.z.ToString(CultureInfo.InvariantCulture);
             FindObjectOfType<UndoActions>().SetUndoStack("ObjectPositionChange", undoData);
             FindObjectOfType<UserGuide>().CloseForntBack();
         }
@@ -382,7 +383,7 @@ public class ObjectControllerFunctions : MonoBehaviour
     {
         if (!longPressStart)
         {
-            string undoData = roomObj.name + "," + objectProperty.autoFitWithWall + "," + roomObj.transform.position.x + "," + roomObj.transform.position.y + "," + roomObj.transform.position.z;
+            string undoData = roomObj.name + "," + objectProperty.autoFitWithWall + "," + roomObj.transform.position.x.ToString(CultureInfo.InvariantCulture) + "," + roomObj.transform.position.y.ToString(CultureInfo.InvariantCulture) + "," + roomObj.transform.position.z.ToString(CultureInfo.InvariantCulture);
             FindObjectOfType<UndoActions>().SetUndoStack("ObjectPositionChange", undoData);
             FindObjectOfType<UserGuide>().CloseForntBack();
         }
@@ -420,7 +421,7 @@ public class ObjectControllerFunctions : MonoBehaviour
     {
         if (!longPressStart)
         {
-            string undoData = roomObj.name + "," + objectProperty.autoFitWithWall + "," + roomObj.transform.position.x + "," + roomObj.transform.position.y + "," + roomObj.transform.position.z;
+            string undoData = roomObj.name + "," + objectProperty.autoFitWithWall + "," + roomObj.transform.position.x.ToString(CultureInfo.InvariantCulture) + "," + roomObj.transform.position.y.ToString(CultureInfo.InvariantCulture) + "," + roomObj.transform.position.z.ToString(CultureInfo.InvariantCulture);
             FindObjectOfType<UndoActions>().SetUndoStack("ObjectPositionChange", undoData);
             FindObjectOfType<UserGuide>().CloseLeftRight();
         }
@@ -458,7 +459,7 @@ public class ObjectControllerFunctions : MonoBehaviour
     {
         if (!longPressStart)
         {
-            string undoData = roomObj.name + "," + objectProperty.autoFitWithWall + "," + roomObj.transform.position.x + "," + roomObj.transform.position.y + "," + roomObj.transform.position.z;
+            string undoData = roomObj.name + "," + objectProperty.autoFitWithWall + "," + roomObj.transform.position.x.ToString(CultureInfo.InvariantCulture) + "," + roomObj.transform.position.y.ToString(CultureInfo.InvariantCulture) + "," + roomObj.transform.position.z.ToString(CultureInfo.InvariantCulture);
             FindObjectOfType<UndoActions>().SetUndoStack("ObjectPositionChange", undoData);
             FindObjectOfType<UserGuide>().CloseLeftRight();
         }
@@ -496,7 +497,7 @@ public class ObjectControllerFunctions : MonoBehaviour
     {
         if (!longPressStart)
         {
-            string undoData = roomObj.name + "," + objectProperty.autoFitWithWall + "," + roomObj.transform.position.x + "," + roomObj.transform.position.y + "," + roomObj.transform.position.z;
+            string undoData = roomObj.name + "," + objectProperty.autoFitWithWall + "," + roomObj.transform.position.x.ToString(CultureInfo.InvariantCulture) + "," + roomObj.transform.position.y.ToString(CultureInfo.InvariantCulture) + "," + roomObj.transform.position.z.ToString(CultureInfo.InvariantCulture);
             FindObjectOfType<UndoActions>().SetUndoStack("ObjectPositionChange", undoData);
             FindObjectOfType<UserGuide>().CloseUpDown();
         }
@@ -517,7 +518,7 @@ public class ObjectControllerFunctions : MonoBehaviour
     {
         if (!longPressStart)
         {
-            string undoData = roomObj.name + "," + objectProperty.autoFitWithWall + "," + roomObj.transform.position.x + "," + roomObj.transform.position.y + "," + roomObj.transform.position.z;
+            string undoData = roomObj.name + "," + objectProperty.autoFitWithWall + "," + roomObj.transform.position.x.ToString(CultureInfo.InvariantCulture) + "," + roomObj.transform.position.y.ToString(CultureInfo.InvariantCulture) + "," + roomObj.transform.position.z.ToString(CultureInfo.InvariantCulture);
             FindObjectOfType<UndoActions>().SetUndoStack("ObjectPositionChange", undoData);
             FindObjectOfType<UserGuide>().CloseUpDown();
         }
@@ -559,7 +560,7 @@ public class ObjectControllerFunctions : MonoBehaviour
         if(roomObj.GetComponent<MeshCollider>().convex)
         {
             FindObjectOfType<UserGuide>().ClosePlaceObject();
-            string undoData = roomObj.name + "," + objectProperty.autoFitWithWall + "," + roomObj.transform.position.x + "," + roomObj.transform.position.y + "," + roomObj.transform.position.z;
+            string undoData = roomObj.name + "," + objectProperty.autoFitWithWall + "," + roomObj.transform.position.x.ToString(CultureInfo.InvariantCulture) + "," + roomObj.transform.position.y.ToString(CultureInfo.InvariantCulture) + "," + roomObj.transform.position.z.ToString(CultureInfo.InvariantCulture);
             FindObjectOfType<UndoActions>().SetUndoStack("ObjectPositionChange", undoData);
             placeObject.interactable = false;
             cloneObject.interactable = false;

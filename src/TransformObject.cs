@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -201,7 +202,7 @@ public class TransformObject : MonoBehaviour
             {              
                 if (valueChange)
                 {
-                    string data = roomObject.name + "," + objectProperties.autoFitWithWall + "," + roomObject.transform.localScale.x + "," + roomObject.transform.localScale.y + "," + roomObject.transform.localScale.z;
+                    string data = roomObject.name + "," + objectProperties.autoFitWithWall + "," + roomObject.transform.localScale.x.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.localScale.y.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.localScale.z.ToString(CultureInfo.InvariantCulture);
                     FindObjectOfType<UndoActions>().SetUndoStack("ObjectScaleChange", data);
                     changeCount++;
                 }
@@ -306,7 +307,7 @@ public class TransformObject : MonoBehaviour
     {
         if (lengthSlider.value < lengthSlider.maxValue)
         {
-            string data = roomObject.name + "," + objectProperties.autoFitWithWall + "," + roomObject.transform.localScale.x + "," + roomObject.transform.localScale.y + "," + roomObject.transform.localScale.z;
+            string data = roomObject.name + "," + objectProperties.autoFitWithWall + "," + roomObject.transform.localScale.x.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.localScale.y.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.localScale.z.ToString(CultureInfo.InvariantCulture);
             FindObjectOfType<UndoActions>().SetUndoStack("ObjectScaleChange", data);
             changeCount++;
             lengthSlider.value += 0.01f;
@@ -316,7 +317,7 @@ public class TransformObject : MonoBehaviour
     {
         if (lengthSlider.value > lengthSlider.minValue)
         {
-            string data = roomObject.name + "," + objectProperties.autoFitWithWall + "," + roomObject.transform.localScale.x + "," + roomObject.transform.localScale.y + "," + roomObject.transform.localScale.z;
+            string data = roomObject.name + "," + objectProperties.autoFitWithWall + "," + roomObject.transform.localScale.x.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.localScale.y.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.localScale.z.ToString(CultureInfo.InvariantCulture);
             FindObjectOfType<UndoActions>().SetUndoStack("ObjectScaleChange", data);
             changeCount++;
             lengthSlider.value -= 0.01f;
@@ -330,7 +331,7 @@ public class TransformObject : MonoBehaviour
             {
                 if (valueChange)
                 {
-                    string data = roomObject.name + "," + objectProperties.autoFitWithWall + "," + roomObject.transform.localScale.x + "," + roomObject.transform.localScale.y + "," + roomObject.transform.localScale.z;
+                    string data = roomObject.name + "," + objectProperties.autoFitWithWall + "," + roomObject.transform.localScale.x.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.localScale.y.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.localScale.z.ToString(CultureInfo.InvariantCulture);
                     FindObjectOfType<UndoActions>().SetUndoStack("ObjectScaleChange", data);
                     changeCount++;
                 }
@@ -423,7 +424,7 @@ public class TransformObject : MonoBehaviour
     {
         if (widthSlider.value < widthSlider.maxValue)
         {
-            string data = roomObject.name + "," + objectProperties.autoFitWithWall + "," + roomObject.transform.localScale.x + "," + roomObject.transform.localScale.y + "," + roomObject.transform.localScale.z;
+            string data = roomObject.name + "," + objectProperties.autoFitWithWall + "," + roomObject.transform.localScale.x.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.localScale.y.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.localScale.z.ToString(CultureInfo.InvariantCulture);
             FindObjectOfType<UndoActions>().SetUndoStack("ObjectScaleChange", data);
             changeCount++;
             widthSlider.value += 0.01f;
@@ -433,7 +434,7 @@ public class TransformObject : MonoBehaviour
     {
         if (widthSlider.value > widthSlider.minValue)
         {
-            string data = roomObject.name + "," + objectProperties.autoFitWithWall + "," + roomObject.transform.localScale.x + "," + roomObject.transform.localScale.y + "," + roomObject.transform.localScale.z;
+            string data = roomObject.name + "," + objectProperties.autoFitWithWall + "," + roomObject.transform.localScale.x.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.localScale.y.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.localScale.z.ToString(CultureInfo.InvariantCulture);
             FindObjectOfType<UndoActions>().SetUndoStack("ObjectScaleChange", data);
             changeCount++;
             widthSlider.value -= 0.01f;
@@ -448,7 +449,7 @@ public class TransformObject : MonoBehaviour
                 
                 if (valueChange)
                 {
-                    string data = roomObject.name + "," + objectProperties.autoFitWithWall + "," + roomObject.transform.localScale.x + "," + roomObject.transform.localScale.y + "," + roomObject.transform.localScale.z;
+                    string data = roomObject.name + "," + objectProperties.autoFitWithWall + "," + roomObject.transform.localScale.x.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.localScale.y.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.localScale.z.ToString(CultureInfo.InvariantCulture);
                     FindObjectOfType<UndoActions>().SetUndoStack("ObjectScaleChange", data);
                     changeCount++;
                 }
@@ -554,7 +555,7 @@ public class TransformObject : MonoBehaviour
     {
         if (heightSlider.value < heightSlider.maxValue)
         {
-            string data = roomObject.name + "," + objectProperties.autoFitWithWall + "," + roomObject.transform.localScale.x + "," + roomObject.transform.localScale.y + "," + roomObject.transform.localScale.z;
+            string data = roomObject.name + "," + objectProperties.autoFitWithWall + "," + roomObject.transform.localScale.x.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.localScale.y.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.localScale.z.ToString(CultureInfo.InvariantCulture);
             FindObjectOfType<UndoActions>().SetUndoStack("ObjectScaleChange", data);
             changeCount++;
             heightSlider.value += 0.01f;
@@ -564,7 +565,7 @@ public class TransformObject : MonoBehaviour
     {
         if (heightSlider.value > heightSlider.minValue)
         {
-            string data = roomObject.name + "," + objectProperties.autoFitWithWall + "," + roomObject.transform.localScale.x + "," + roomObject.transform.localScale.y + "," + roomObject.transform.localScale.z;
+            string data = roomObject.name + "," + objectProperties.autoFitWithWall + "," + roomObject.transform.localScale.x.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.localScale.y.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.localScale.z.ToString(CultureInfo.InvariantCulture);
             FindObjectOfType<UndoActions>().SetUndoStack("ObjectScaleChange", data);
             changeCount++;
             heightSlider.value -= 0.01f;
@@ -579,7 +580,7 @@ public class TransformObject : MonoBehaviour
                 
                 if (valueChange)
                 {
-                    string data = roomObject.name + "," + roomObject.transform.eulerAngles.x + "," + roomObject.transform.eulerAngles.y + "," + roomObject.transform.eulerAngles.z;
+                    string data = roomObject.name + "," + roomObject.transform.eulerAngles.x.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.eulerAngles.y.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.eulerAngles.z.ToString(CultureInfo.InvariantCulture);
                     FindObjectOfType<UndoActions>().SetUndoStack("ObjectRotationChange", data);
                     changeCount++;
                 }
@@ -593,7 +594,7 @@ public class TransformObject : MonoBehaviour
     {
         if (rotateSlider.value < rotateSlider.maxValue)
         {
-            string data = roomObject.name + "," + roomObject.transform.eulerAngles.x + "," + roomObject.transform.eulerAngles.y + "," + roomObject.transform.eulerAngles.z;
+            string data = roomObject.name + "," + roomObject.transform.eulerAngles.x.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.eulerAngles.y.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.eulerAngles.z.ToString(CultureInfo.InvariantCulture);
             FindObjectOfType<UndoActions>().SetUndoStack("ObjectRotationChange", data);
             changeCount++;
             rotateSlider.value++;
@@ -603,7 +604,7 @@ public class TransformObject : MonoBehaviour
     {
         if (rotateSlider.value > rotateSlider.minValue)
         {
-            string data = roomObject.name + "," + roomObject.transform.eulerAngles.x + "," + roomObject.transform.eulerAngles.y + "," + roomObject.transform.eulerAngles.z;
+            string data = roomObject.name + "," + roomObject.transform.eulerAngles.x.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.eulerAngles.y.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.eulerAngles.z.ToString(CultureInfo.InvariantCulture);
             FindObjectOfType<UndoActions>().SetUndoStack("ObjectRotationChange", data);
             changeCount++;
             rotateSlider.value--;
@@ -612,7 +613,7 @@ public class TransformObject : MonoBehaviour
     public void ResetObject()
     {
         FindObjectOfType<UserGuide>().CloseReset();
-        string data = roomObject.name + "," + objectProperties.autoFitWithWall + "," + roomObject.transform.localScale.x + "," + roomObject.transform.localScale.y + "," + roomObject.transform.localScale.z + "," + roomObject.transform.eulerAngles.x + "," + roomObject.transform.eulerAngles.y + "," + roomObject.transform.eulerAngles.z;
+        string data = roomObject.name + "," + objectProperties.autoFitWithWall + "," + roomObject.transform.localScale.x.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.localScale.y.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.localScale.z.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.eulerAngles.x.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.eulerAngles.y.ToString(CultureInfo.InvariantCulture) + "," + roomObject.transform.eulerAngles.z.ToString(CultureInfo.InvariantCulture);
         FindObjectOfType<UndoActions>().SetUndoStack("ObjectResetChange", data);
         changeCount++;
         roomObject.transform.localScale = initialScale;

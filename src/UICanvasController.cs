@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -406,7 +407,7 @@ public class UICanvasController : MonoBehaviour {
 	{
         FindObjectOfType<UserGuide>().CloseNewDimension();
 		
-		undoData = length + "," + width + "," + height;
+		undoData = length.ToString(CultureInfo.InvariantCulture) + "," + width.ToString(CultureInfo.InvariantCulture) + "," + height.ToString(CultureInfo.InvariantCulture);
 
 		newLength.text = length.ToString();
 		newWidth.text = width.ToString();
@@ -521,9 +522,9 @@ public class UICanvasController : MonoBehaviour {
 			widthValidationText.text = string.Empty;
 			heightValidationText.text = string.Empty;
 
-            length = float.Parse(undoData.Split(',')[0]);
-            width = float.Parse(undoData.Split(',')[1]);
-            height = float.Parse(undoData.Split(',')[2]);
+            length = float.Parse(undoData.Split(',')[0], CultureInfo.InvariantCulture);
+            width = float.Parse(undoData.Split(',')[1], CultureInfo.InvariantCulture);
+            height = float.Parse(undoData.Split(',')[2], CultureInfo.InvariantCulture);
         }
     }
 

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -178,9 +179,9 @@ public class UndoActions : MonoBehaviour
     {
         undoButton.interactable = false;
         string[] undoDataArray = undoActionsDatas[undoActionsDatas.Count - 1].data.Split(',');
-        float width = float.Parse(undoDataArray[0]);
-        float length = float.Parse(undoDataArray[1]);
-        float height = float.Parse(undoDataArray[2]);
+        float width = float.Parse(undoDataArray[0], CultureInfo.InvariantCulture);
+        float length = float.Parse(undoDataArray[1], CultureInfo.InvariantCulture);
+        float height = float.Parse(undoDataArray[2], CultureInfo.InvariantCulture);
 
         GetDatas getDatas = FindObjectOfType<GetDatas>();
         getDatas.area.text = "Area: " + (width * length) + " sq ft";//Displays the area.
@@ -295,9 +296,9 @@ public class UndoActions : MonoBehaviour
         string[] undoDataArray = undoActionsDatas[undoActionsDatas.Count - 1].data.Split(',');
         GameObject transformObject = GameObject.Find(undoDataArray[0]);
         bool autoFit = bool.Parse(undoDataArray[1]);
-        float x = float.Parse(undoDataArray[2]);
-        float y = float.Parse(undoDataArray[3]);
-        float z = float.Parse(undoDataArray[4]);
+        float x = float.Parse(undoDataArray[2], CultureInfo.InvariantCulture);
+        float y = float.Parse(undoDataArray[3], CultureInfo.InvariantCulture);
+        float z = float.Parse(undoDataArray[4], CultureInfo.InvariantCulture);
 
         //Reverts back the object to previous position.
         if (transformObject != null)
@@ -323,9 +324,9 @@ public class UndoActions : MonoBehaviour
         string[] undoDataArray = undoActionsDatas[undoActionsDatas.Count - 1].data.Split(',');
         GameObject transformObject = GameObject.Find(undoDataArray[0]);
         bool autoFit = bool.Parse(undoDataArray[1]);
-        float x = float.Parse(undoDataArray[2]);
-        float y = float.Parse(undoDataArray[3]);
-        float z = float.Parse(undoDataArray[4]);
+        float x = float.Parse(undoDataArray[2], CultureInfo.InvariantCulture);
+        float y = float.Parse(undoDataArray[3], CultureInfo.InvariantCulture);
+        float z = float.Parse(undoDataArray[4], CultureInfo.InvariantCulture);
 
         //Reverts back the object to previous scale.
         if (transformObject != null)
@@ -353,9 +354,9 @@ public class UndoActions : MonoBehaviour
         undoButton.interactable = false;
         string[] undoDataArray = undoActionsDatas[undoActionsDatas.Count - 1].data.Split(',');
         GameObject transformObject = GameObject.Find(undoDataArray[0]);
-        float x = float.Parse(undoDataArray[1]);
-        float y = float.Parse(undoDataArray[2]);
-        float z = float.Parse(undoDataArray[3]);
+        float x = float.Parse(undoDataArray[1], CultureInfo.InvariantCulture);
+        float y = float.Parse(undoDataArray[2], CultureInfo.InvariantCulture);
+        float z = float.Parse(undoDataArray[3], CultureInfo.InvariantCulture);
 
         //change back the rotation of the object to previous.
         if (transformObject != null)
@@ -378,12 +379,12 @@ public class UndoActions : MonoBehaviour
 
         //Getting all datas from the string and save to different variables.
         bool autoFit = bool.Parse(undoDataArray[1]);
-        float scaleX = float.Parse(undoDataArray[2]);
-        float scaleY = float.Parse(undoDataArray[3]);
-        float scaleZ = float.Parse(undoDataArray[4]);
-        float rotationX = float.Parse(undoDataArray[5]);
-        float rotationY = float.Parse(undoDataArray[6]);
-        float rotationZ = float.Parse(undoDataArray[7]);
+        float scaleX = float.Parse(undoDataArray[2], CultureInfo.InvariantCulture);
+        float scaleY = float.Parse(undoDataArray[3], CultureInfo.InvariantCulture);
+        float scaleZ = float.Parse(undoDataArray[4], CultureInfo.InvariantCulture);
+        float rotationX = float.Parse(undoDataArray[5], CultureInfo.InvariantCulture);
+        float rotationY = float.Parse(undoDataArray[6], CultureInfo.InvariantCulture);
+        float rotationZ = float.Parse(undoDataArray[7], CultureInfo.InvariantCulture);
 
         //Change the object to previous scale and rotation.
         if (transformObject != null)
