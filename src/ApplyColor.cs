@@ -3,6 +3,7 @@
 //  Description:         This script applies color to the pre-assigned wall
 /********************************************************************************/
 
+using System.Globalization;
 using UnityEngine;
 
 public class ApplyColor : MonoBehaviour
@@ -19,7 +20,7 @@ public class ApplyColor : MonoBehaviour
             material.color = color;
             material.SetColor("_SpecColor", color);
             material.SetFloat("_Shininess", 0.01f);
-            System.Globalization.CultureInfo invariant = System.Globalization.CultureInfo.InvariantCulture;//a decimal comma would split the values
+            CultureInfo invariant = CultureInfo.InvariantCulture;//a decimal comma would split the values
             string wallColorValue = color[0].ToString(invariant) + "," + color[1].ToString(invariant) + "," + color[2].ToString(invariant) + "," + color[3].ToString(invariant);
             FindObjectOfType<SaveDesign>().GetWallMaterial(wallName, "Color", wallColorValue);
             FindObjectOfType<SaveDesign>().isSaved = false;

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -109,7 +110,7 @@ public class LoadDesign : MonoBehaviour
             {
                 tempMaterial.color = Color.white;
                 string[] c = item.value.Split(',');
-                System.Globalization.CultureInfo invariant = System.Globalization.CultureInfo.InvariantCulture;//ApplyColor writes the values so.
+                CultureInfo invariant = CultureInfo.InvariantCulture;//ApplyColor writes the values so.
                 Color tempColor = new Color(float.Parse(c[0], invariant), float.Parse(c[1], invariant), float.Parse(c[2], invariant), float.Parse(c[3], invariant));
                 tempMaterial.mainTexture = null;
                 tempMaterial.name = item.wallName;

@@ -207,8 +207,8 @@ public class vc3ColorPicker : MonoBehaviour {
         });
 
         // Hue is replaced while the swatch's current saturation, value and alpha are kept by
-        // converting the swatch to HSV and back. In ZeroTo255 mode hue also uses 255 as its full scale, so
-        // "128" gives ≈ 0.502.
+        // converting the swatch to HSV and back. In ZeroTo255 mode hue also uses 255 as its full
+        // scale, so "128" gives ≈ 0.502.
         InputHue.GetComponent<InputField>().onEndEdit.AddListener((string call) =>
         {
             float h;
