@@ -73,6 +73,14 @@ public sealed class PlayerRun : IDisposable
         Run($"touch @{item} Began", "frames 15", $"touch {drop} Moved", $"touch {xy[0]},{int.Parse(xy[1]) + 2} Moved", $"touch {drop} Ended", "frames 2");
     }
 
+    // Runs the action under a culture with a decimal comma, as a phone set to German does.
+    public static void WithDecimalComma(Action action)
+    {
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try { action(); } finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+    }
+
     public static Transform[] Objects => Find("RoomObjects").transform.Cast<Transform>().ToArray();
     public static GameObject Find(string name) => Host.Find(name);
     public static string Text(string name) => Find(name).GetComponent<Text>().text;

@@ -56,9 +56,7 @@ public class RoomObjectTests
         var p = Host.ScreenPoint("@" + chair.name);
         run.Run($"touch {p.x},{p.y} Began", $"touch {p.x + 0.5f},{p.y} Moved", $"touch {p.x + 0.5f},{p.y} Ended");
         Assert.Equal(entries + 1, UndoCount);
-        var culture = System.Globalization.CultureInfo.CurrentCulture;
-        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE"); // a decimal comma
-        try { run.Run("call UndoActions.DoUndoAction"); } finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+        WithDecimalComma(() => run.Run("call UndoActions.DoUndoAction"));
         Assert.Equal(start, chair.transform.position);
     }
 

@@ -57,9 +57,7 @@ public class StartSaveExitTests
         Assert.Equal(49f, Camera.main.fieldOfView);
         Assert.True(File.Exists(run.File("demo/screenShot.jpg")));
 
-        var culture = System.Globalization.CultureInfo.CurrentCulture;
-        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE"); // a decimal comma
-        try { run.Open("Clone"); } finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+        WithDecimalComma(() => run.Open("Clone"));
         Assert.Equal("Area: 200 sq ft", Text("area"));
         Assert.Equal(new Color(1, 0.5f, 0, 1), WallColor("northWall"));
         Assert.Equal(Color.white, WallColor("southWall"));
