@@ -41,8 +41,7 @@ public class ApplyImage : MonoBehaviour
         }
 
         //Loading new texture and applying to the wall
-        Texture2D texture2D = null;
-        texture2D = loadTexture.ReadWallTexture(path + "cameraImage.jpg");
+        Texture2D texture2D = loadTexture.ReadWallTexture(path + "cameraImage.jpg");
         if (texture2D != null)
         {
             if (material.mainTexture != null)

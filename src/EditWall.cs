@@ -205,8 +205,8 @@ public class EditWall : MonoBehaviour
 
     IEnumerator GetColor(Vector2 coordinates) {
         ScreenCapture.CaptureScreenshot("colorCopyTexture.jpg");
-        int px = (int)Mathf.RoundToInt(coordinates.x) - 5;
-        int py = (int)Mathf.RoundToInt(coordinates.y) -5 ;
+        int px = Mathf.RoundToInt(coordinates.x) - 5;
+        int py = Mathf.RoundToInt(coordinates.y) -5 ;
         yield return new WaitForSeconds(1f);
         string filePath = Application.persistentDataPath + "/colorCopyTexture.jpg";
         if (System.IO.File.Exists(filePath)) {

@@ -49,7 +49,7 @@ public class ListController : MonoBehaviour
 
             foreach (string cName in objectCategory)
             {
-                newCategory = Instantiate(categoryPrefab) as GameObject;
+                newCategory = Instantiate(categoryPrefab);
                 newCategory.transform.GetChild(0).GetComponent<Image>().sprite = tempLTexture.LoadNewSprite(tempThumbnailPath + cName + ".png");
                 newCategory.transform.GetChild(1).GetComponent<Text>().text = cName;
                 newCategory.transform.SetParent(categoryContentPanel.transform);
@@ -100,7 +100,7 @@ public class ListController : MonoBehaviour
 
         foreach (string objectName in objectList)
         {
-            newFurniture = Instantiate(objectPrefab) as GameObject;
+            newFurniture = Instantiate(objectPrefab);
             newFurniture.GetComponent<Image>().sprite = tempLTexture.LoadNewSprite(tempPath + objectName + ".jpg");
             newFurniture.transform.SetParent(objectContentPanel.transform);
             newFurniture.transform.localScale = Vector3.one;
