@@ -34,7 +34,7 @@ public class CameraController : MonoBehaviour
     }
 
     //Checking if any UI element is touched
-    private bool IsPointerOverUIObject(int index)
+    private bool IsPointerOverRoom(int index)
     {
         PointerEventData pointerEventData = new PointerEventData(EventSystem.current);
         pointerEventData.position = new Vector2(Input.GetTouch(index).position.x, Input.GetTouch(index).position.y);
@@ -59,7 +59,7 @@ public class CameraController : MonoBehaviour
         /*Single touch - Move in a plane;*/
         if (CountTouches == 1 && Input.GetTouch(0).phase == TouchPhase.Moved)
         {
-            if (IsPointerOverUIObject(0))
+            if (IsPointerOverRoom(0))
             {
                 Vector2 delta = Input.GetTouch(0).deltaPosition;
                 float y = delta.x * rotSpeed * Mathf.Deg2Rad;
@@ -85,7 +85,7 @@ public class CameraController : MonoBehaviour
         /*Two touch - Rotation;*/
         if (CountTouches == 2 && Input.GetTouch(1).phase == TouchPhase.Moved && isCameraRotation == true)
         {
-            if (IsPointerOverUIObject(0) && IsPointerOverUIObject(1))
+            if (IsPointerOverRoom(0) && IsPointerOverRoom(1))
             {
                 if (Input.GetTouch(0).phase == TouchPhase.Stationary)
                 {
@@ -113,7 +113,7 @@ public class CameraController : MonoBehaviour
         /*Three touch - Zoom or FieldOfView; */
         if (CountTouches == 3)
         {
-            if (IsPointerOverUIObject(0) && IsPointerOverUIObject(1) && IsPointerOverUIObject(2))
+            if (IsPointerOverRoom(0) && IsPointerOverRoom(1) && IsPointerOverRoom(2))
             {
                 Touch touch0 = Input.GetTouch(1), touch1 = Input.GetTouch(2);
 

@@ -95,7 +95,7 @@ public class DownloadAssetObject : MonoBehaviour
     }
 
     //checking if finger is over UI or not
-    bool IsPointerOverUIObject()
+    bool IsPointerOverRoom()
     {
         Vector2 touchPosition = Input.GetTouch(0).position;
         PointerEventData eventData = new PointerEventData(EventSystem.current);
@@ -512,7 +512,7 @@ public class DownloadAssetObject : MonoBehaviour
             }
 
             //checking finger of the user is over the room or not
-            if (IsPointerOverUIObject() && success)
+            if (IsPointerOverRoom() && success)
             {
                 if (canChangeElevationList.Contains(objectType))
                 {

@@ -24,7 +24,7 @@ public class EditWall : MonoBehaviour
         Picker = PickerGameObject.GetComponent<vc3ColorPicker>();
     }
 
-    private bool IsPointerOverUIObject(int layerCount) 
+    private bool IsPointerOverRoom(int layerCount) 
     {
         bool isover = false;
         var currentPos = Input.GetTouch(0).position;
@@ -41,7 +41,7 @@ public class EditWall : MonoBehaviour
     {
         if (isEditWall && Input.touchCount == 1) {
             if (Input.GetTouch(0).phase == TouchPhase.Began && CopyColor ) {
-                if (IsPointerOverUIObject(0)) {
+                if (IsPointerOverRoom(0)) {
                     CopyColor = false;
                     FindObjectOfType<UserGuide>().CloseCopy();
                     StartCoroutine(GetColor(Input.GetTouch(0).position));
@@ -154,7 +154,7 @@ public class EditWall : MonoBehaviour
     }
 
     public void ApplyPaint() {
-        if (IsPointerOverUIObject(2)) {
+        if (IsPointerOverRoom(2)) {
             FindObjectOfType<UndoActions>().SetUndoStack("EditWall", GetWallName());
             FindObjectOfType<UndoActions>().SetWallMaterials(GetWallName(), FindObjectOfType<SaveDesign>().ReturnWallDatas());
             if (Copy.GetComponent<Image>().sprite == null) {

@@ -37,7 +37,7 @@ public class ObjectController : MonoBehaviour
         saveDesign = FindObjectOfType<SaveDesign>();
     }
 
-    bool IsPointerOverUIObject()
+    bool IsPointerOverRoom()
     {
         PointerEventData pE = new PointerEventData(EventSystem.current);
 
@@ -79,7 +79,7 @@ public class ObjectController : MonoBehaviour
         {
             Touch touch = Input.GetTouch(0);
 
-            if (IsPointerOverUIObject())
+            if (IsPointerOverRoom())
             { 
                 Ray ray = Camera.main.ScreenPointToRay(Input.GetTouch(0).position);
                 if (Physics.Raycast(ray, out RaycastHit hit))

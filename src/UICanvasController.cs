@@ -157,7 +157,7 @@ public class UICanvasController : MonoBehaviour {
             return false;
     }
 
-    private bool IsPointerOverUIObject()
+    private bool IsPointerOverRoom()
     {
         PointerEventData eventPosition = new PointerEventData(EventSystem.current);
         eventPosition.position = new Vector2(Input.GetTouch(0).position.x, Input.GetTouch(0).position.y);
@@ -231,7 +231,7 @@ public class UICanvasController : MonoBehaviour {
             HideUIForEvery2Minitus();
         }
 
-        if (Input.touchCount > 0 && IsPointerOverUIObject())
+        if (Input.touchCount > 0 && IsPointerOverRoom())
         {
             if (closeSubMenu.activeSelf)
             {
