@@ -16,8 +16,8 @@ public class HideWalls : MonoBehaviour
     bool hideWestWall = true;
     [HideInInspector]
     public bool loadObjectsSuccess;
-    int dim1;
-    int dim2;
+    int zLimit;
+    int xLimit;
 
     public void GetWalls()
     {
@@ -31,8 +31,8 @@ public class HideWalls : MonoBehaviour
 
     public void GetLimits()
     {
-        dim1 = Mathf.CeilToInt(GameObject.Find("tragetEastWall").transform.localScale.x / 2) - 4;
-        dim2 = Mathf.CeilToInt(GameObject.Find("tragetNorthWall").transform.localScale.x / 2) - 4;
+        zLimit = Mathf.CeilToInt(GameObject.Find("tragetEastWall").transform.localScale.x / 2) - 4;
+        xLimit = Mathf.CeilToInt(GameObject.Find("tragetNorthWall").transform.localScale.x / 2) - 4;
     }
 
     void Update()
@@ -40,49 +40,49 @@ public class HideWalls : MonoBehaviour
         if (createWallSuccess && loadObjectsSuccess)
         {
             camPosition = Camera.main.transform.localPosition;
-            if (camPosition.z >= dim1 && hideNorthWall)
+            if (camPosition.z >= zLimit && hideNorthWall)
             {
                 northWall.GetComponent<MeshRenderer>().enabled = false;
                 HideAutoFitObjects("tragetNorthWall", false);
                 hideNorthWall = false;
             }
-            else if (camPosition.z < dim1 && !hideNorthWall)
+            else if (camPosition.z < zLimit && !hideNorthWall)
             {
                 northWall.GetComponent<MeshRenderer>().enabled = true;
                 HideAutoFitObjects("tragetNorthWall", true);
                 hideNorthWall = true;
             }
-            if (camPosition.z <= -dim1 && hideSouthWall)
+            if (camPosition.z <= -zLimit && hideSouthWall)
             {
                 southWall.GetComponent<MeshRenderer>().enabled = false;
                 HideAutoFitObjects("tragetSouthWall", false);
                 hideSouthWall = false;
             }
-            else if (camPosition.z > -dim1 && !hideSouthWall)
+            else if (camPosition.z > -zLimit && !hideSouthWall)
             {
                 southWall.GetComponent<MeshRenderer>().enabled = true;
                 HideAutoFitObjects("tragetSouthWall", true);
                 hideSouthWall = true;
             }
-            if (camPosition.x >= dim2 && hideEastWall)
+            if (camPosition.x >= xLimit && hideEastWall)
             {
                 eastWall.GetComponent<MeshRenderer>().enabled = false;
                 HideAutoFitObjects("tragetEastWall", false);
                 hideEastWall = false;
             }
-            else if (camPosition.x < dim2 && !hideEastWall)
+            else if (camPosition.x < xLimit && !hideEastWall)
             {
                 eastWall.GetComponent<MeshRenderer>().enabled = true;
                 HideAutoFitObjects("tragetEastWall", true);
                 hideEastWall = true;
             }
-            if (camPosition.x <= -dim2 && hideWestWall)
+            if (camPosition.x <= -xLimit && hideWestWall)
             {
                 westWall.GetComponent<MeshRenderer>().enabled = false;
                 HideAutoFitObjects("tragetWestWall", false);
                 hideWestWall = false;
             }
-            else if (camPosition.x > -dim2 && !hideWestWall)
+            else if (camPosition.x > -xLimit && !hideWestWall)
             {
                 westWall.GetComponent<MeshRenderer>().enabled = true;
                 HideAutoFitObjects("tragetWestWall", true);

@@ -219,7 +219,7 @@ public class UICanvasController : MonoBehaviour {
             if (!hideUI)
             {
                 hideUI = true;
-                HideUIForEvery2Minitus();
+                AutoHideUI();
             }
 
             seconds = 0f;
@@ -228,7 +228,7 @@ public class UICanvasController : MonoBehaviour {
         if (timeDuration == 15 && hideUI)
         {
             hideUI = false;
-            HideUIForEvery2Minitus();
+            AutoHideUI();
         }
 
         if (Input.touchCount > 0 && IsPointerOverRoom())
@@ -341,11 +341,11 @@ public class UICanvasController : MonoBehaviour {
         string folderPath = Application.persistentDataPath + "/" + designID;
         if (Directory.Exists(folderPath))
         {
-            var test = Directory.GetFiles(folderPath);
+            var files = Directory.GetFiles(folderPath);
 
-            if (test.Length > 0)
+            if (files.Length > 0)
             {
-                foreach (var fname in test)
+                foreach (var fname in files)
                 {
                     File.Delete(fname);
                 }
@@ -641,7 +641,7 @@ public class UICanvasController : MonoBehaviour {
 		logo.GetComponent<Button>().interactable = true;
 	}
 
-    private void HideUIForEvery2Minitus()
+    private void AutoHideUI()
     {
         if (!isViewDesign)
         {
@@ -781,16 +781,16 @@ public class UICanvasController : MonoBehaviour {
         {
             if (Camera.main.transform.rotation.x != 0)
             {
-                Vector3 fs1 = GameObject.Find("floor").transform.localScale;
-                Vector3 fs2 = GameObject.Find("tragetNorthWall").transform.localScale;
+                Vector3 floorScale = GameObject.Find("floor").transform.localScale;
+                Vector3 wallScale = GameObject.Find("tragetNorthWall").transform.localScale;
 
-                Camera.main.transform.position = new Vector3(0, (fs2.y / 2) + 1, 0);
+                Camera.main.transform.position = new Vector3(0, (wallScale.y / 2) + 1, 0);
                 Camera.main.transform.rotation = Quaternion.Euler(90, 0, 0);
 
-                if (fs1.x > fs1.y)
-                    Camera.main.orthographicSize = fs1.x / 2 + 10;
+                if (floorScale.x > floorScale.y)
+                    Camera.main.orthographicSize = floorScale.x / 2 + 10;
                 else
-                    Camera.main.orthographicSize = fs1.y / 2 + 20;
+                    Camera.main.orthographicSize = floorScale.y / 2 + 20;
             }
         }
         else

@@ -179,18 +179,18 @@ public class UndoActions : MonoBehaviour
     {
         undoButton.interactable = false;
         string[] undoDataArray = undoActionsDatas[undoActionsDatas.Count - 1].data.Split(',');
-        float width = float.Parse(undoDataArray[0], CultureInfo.InvariantCulture);
-        float length = float.Parse(undoDataArray[1], CultureInfo.InvariantCulture);
+        float length = float.Parse(undoDataArray[0], CultureInfo.InvariantCulture);
+        float width = float.Parse(undoDataArray[1], CultureInfo.InvariantCulture);
         float height = float.Parse(undoDataArray[2], CultureInfo.InvariantCulture);
 
         GetDatas getDatas = FindObjectOfType<GetDatas>();
-        getDatas.area.text = "Area: " + (width * length) + " sq ft";//Displays the area.
+        getDatas.area.text = "Area: " + (length * width) + " sq ft";//Displays the area.
 
-        float a = 10 * height;
-        float b = 10 * width;
-        float c = 10 * length;
-        Vector3 dimensions = new Vector3(width, length, height);
-        Vector3 wallDimensions = new Vector3(b, c, a);//Dimensions with floor scale in mind
+        float roomHeight = 10 * height;
+        float roomLength = 10 * length;
+        float roomWidth = 10 * width;
+        Vector3 dimensions = new Vector3(length, width, height);
+        Vector3 wallDimensions = new Vector3(roomLength, roomWidth, roomHeight);//Dimensions with floor scale in mind
 
         //Setting limit dimensions using function in the UICanvasController class.
         FindObjectOfType<UICanvasController>().GetLimits(dimensions, wallDimensions);
