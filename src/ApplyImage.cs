@@ -31,12 +31,12 @@ public class ApplyImage : MonoBehaviour
     {
         string path = Application.persistentDataPath + "/" + id + "/";
 
-        GameObject floor = GameObject.Find(WallName);
-        Material material = floor.GetComponent<MeshRenderer>().material;
+        GameObject wall = GameObject.Find(WallName);
+        Material material = wall.GetComponent<MeshRenderer>().material;
 
         if (WallName == "floor")
         {
-            Vector3 floorScale = floor.transform.localScale;
+            Vector3 floorScale = wall.transform.localScale;
             material.mainTextureScale = new Vector2(floorScale.x / 20f, floorScale.y / 20f);
         }
 

@@ -115,14 +115,14 @@ public class CameraController : MonoBehaviour
         {
             if (IsPointerOverRoom(0) && IsPointerOverRoom(1) && IsPointerOverRoom(2))
             {
-                Touch touch0 = Input.GetTouch(1), touch1 = Input.GetTouch(2);
+                Touch touch1 = Input.GetTouch(1), touch2 = Input.GetTouch(2);
 
-                Vector2 touch0Before = touch0.position - touch0.deltaPosition;
                 Vector2 touch1Before = touch1.position - touch1.deltaPosition;
+                Vector2 touch2Before = touch2.position - touch2.deltaPosition;
 
                 // find the magnitude of the vector (the distance) between the touches in each frame.
-                float oldMag = (touch0Before - touch1Before).magnitude;
-                float newMag = (touch0.position - touch1.position).magnitude;
+                float oldMag = (touch1Before - touch2Before).magnitude;
+                float newMag = (touch1.position - touch2.position).magnitude;
                 float diffMag = oldMag - newMag;
 
                 if (Camera.main.orthographic != true)

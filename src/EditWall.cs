@@ -51,9 +51,9 @@ public class EditWall : MonoBehaviour
     }
 
     void HighlighterEnable(string wallName) {
-        Transform parentName = gameObject.transform;
-        for (int i = 1; i < parentName.childCount; ++i) {
-            parentName.GetChild(i).GetComponent<cakeslice.OutLine>().enabled = false;
+        Transform room = gameObject.transform;
+        for (int i = 1; i < room.childCount; ++i) {
+            room.GetChild(i).GetComponent<cakeslice.OutLine>().enabled = false;
         }
         if(wallName != null)
             GameObject.Find(wallName).GetComponent<cakeslice.OutLine>().enabled = true;

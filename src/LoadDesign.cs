@@ -151,9 +151,9 @@ public class LoadDesign : MonoBehaviour
             float fillAmount = .375f / objectList.Count;
 
             yield return new WaitForSeconds(1);
-            foreach (ObjectDatas oL in objectList)
+            foreach (ObjectDatas objectData in objectList)
             {
-                yield return StartCoroutine(downloadAssetObject.LoadRoomObject(oL));
+                yield return StartCoroutine(downloadAssetObject.LoadRoomObject(objectData));
                 loadingText.imageComp.fillAmount += fillAmount;
                 FindObjectOfType<CuttingMesh>().CutCube();
                 loadingText.imageComp.fillAmount += fillAmount;

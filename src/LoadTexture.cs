@@ -8,9 +8,9 @@ public class LoadTexture : MonoBehaviour
         Texture2D tempImage = null;
         if (File.Exists(filePath))
         {
-            byte[] connectByte = File.ReadAllBytes(filePath);
+            byte[] fileBytes = File.ReadAllBytes(filePath);
             tempImage = new Texture2D(2, 2, TextureFormat.ETC2_RGB, false);
-            tempImage.LoadImage(connectByte);
+            tempImage.LoadImage(fileBytes);
             tempImage.Compress(false);
         }
         return tempImage;
@@ -21,9 +21,9 @@ public class LoadTexture : MonoBehaviour
         Texture2D tempImage = null;
         if (File.Exists(filePath))
         {
-            byte[] connectByte = File.ReadAllBytes(filePath);
+            byte[] fileBytes = File.ReadAllBytes(filePath);
             tempImage = new Texture2D(2, 2);
-            tempImage.LoadImage(connectByte);
+            tempImage.LoadImage(fileBytes);
         }
         return tempImage;
     }

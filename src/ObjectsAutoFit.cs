@@ -8,15 +8,15 @@ public class ObjectsAutoFit : MonoBehaviour
 	public GameObject tragetWalls;
 	GameObject[] walls;
 
-	private Renderer wallCollider;
-	private Renderer objectCollider;
+	private Renderer wallRenderer;
+	private Renderer objectRenderer;
 
 	public void GetWalls (GameObject roomObj)
 	{
 		walls = GameObject.FindGameObjectsWithTag("Wall");
 
 		roomObject = roomObj;
-		objectCollider = roomObject.GetComponent<Renderer>();
+		objectRenderer = roomObject.GetComponent<Renderer>();
 	}
 
 	public void FitToWall ()
@@ -27,9 +27,9 @@ public class ObjectsAutoFit : MonoBehaviour
 
 		foreach ( GameObject wall in walls )
 		{
-			wallCollider = wall.GetComponent<Renderer>();
+			wallRenderer = wall.GetComponent<Renderer>();
 			
-			if(wallCollider.bounds.Intersects(objectCollider.bounds) && wall.GetComponent<MeshRenderer>().enabled)
+			if(wallRenderer.bounds.Intersects(objectRenderer.bounds) && wall.GetComponent<MeshRenderer>().enabled)
 			{
                 inWall = true;
 				switch ( wall.name )
@@ -42,8 +42,8 @@ public class ObjectsAutoFit : MonoBehaviour
 						roomObject.transform.rotation = Quaternion.Euler( roomObject.transform.eulerAngles.x, 
 						                                                 90, 
 						                                                 roomObject.transform.eulerAngles.z );
-						brushObj.transform.position = new Vector3( - objectCollider.bounds.center.x, 
-						                                          objectCollider.bounds.center.y, 
+						brushObj.transform.position = new Vector3( - objectRenderer.bounds.center.x, 
+						                                          objectRenderer.bounds.center.y, 
 						                                          0 );
 						break;
 					case "eastWall":
@@ -54,8 +54,8 @@ public class ObjectsAutoFit : MonoBehaviour
 						roomObject.transform.rotation = Quaternion.Euler( roomObject.transform.eulerAngles.x, 
 						                                                 180, 
 						                                                 roomObject.transform.eulerAngles.z );
-						brushObj.transform.position = new Vector3( objectCollider.bounds.center.z, 
-						                                          objectCollider.bounds.center.y, 
+						brushObj.transform.position = new Vector3( objectRenderer.bounds.center.z, 
+						                                          objectRenderer.bounds.center.y, 
 						                                           0 );
 						break;
 					case "southWall":
@@ -66,8 +66,8 @@ public class ObjectsAutoFit : MonoBehaviour
 						roomObject.transform.rotation = Quaternion.Euler( roomObject.transform.eulerAngles.x, 
 						                                                 -90, 
 						                                                 roomObject.transform.eulerAngles.z );
-						brushObj.transform.position = new Vector3( objectCollider.bounds.center.x, 
-						                                          objectCollider.bounds.center.y, 
+						brushObj.transform.position = new Vector3( objectRenderer.bounds.center.x, 
+						                                          objectRenderer.bounds.center.y, 
 						                                          0 );
 						break;
 					case "westWall":
@@ -78,8 +78,8 @@ public class ObjectsAutoFit : MonoBehaviour
 						roomObject.transform.rotation = Quaternion.Euler( roomObject.transform.eulerAngles.x, 
 						                                                 0, 
 						                                                 roomObject.transform.eulerAngles.z );
-						brushObj.transform.position = new Vector3( - objectCollider.bounds.center.z, 
-						                                          objectCollider.bounds.center.y, 
+						brushObj.transform.position = new Vector3( - objectRenderer.bounds.center.z, 
+						                                          objectRenderer.bounds.center.y, 
 						                                           0 );
 						break;
 				}
@@ -105,24 +105,24 @@ public class ObjectsAutoFit : MonoBehaviour
 		float minLimitScale = targetObj.transform.localScale.x / 2 - 4.1f;
 		float maxLimitScale = targetObj.transform.localScale.y / 2;
 
-		float postionCaliberator;
-		float minWallDimension;
+		float objectMax;
+		float objectMin;
 
 		if(targetObj.name == "tragetNorthWall" ||
 		   targetObj.name == "tragetSouthWall")
 		{
-			postionCaliberator = objectCollider.bounds.max.x;
-			minWallDimension = objectCollider.bounds.min.x;
-			if(minLimitScale < postionCaliberator)
+			objectMax = objectRenderer.bounds.max.x;
+			objectMin = objectRenderer.bounds.min.x;
+			if(minLimitScale < objectMax)
 			{
-				roomObject.transform.position = new Vector3(roomObject.transform.position.x - postionCaliberator + minLimitScale,
+				roomObject.transform.position = new Vector3(roomObject.transform.position.x - objectMax + minLimitScale,
 				                                            roomObject.transform.position.y,
 				                                            roomObject.transform.position.z);
 			}
 
-			if(-minLimitScale > minWallDimension)
+			if(-minLimitScale > objectMin)
 			{
-				roomObject.transform.position = new Vector3(roomObject.transform.position.x - minWallDimension - minLimitScale,
+				roomObject.transform.position = new Vector3(roomObject.transform.position.x - objectMin - minLimitScale,
 				                                            roomObject.transform.position.y,
 				                                            roomObject.transform.position.z);
 			}
@@ -131,40 +131,40 @@ public class ObjectsAutoFit : MonoBehaviour
 		else if(targetObj.name == "tragetEastWall" ||
 		        targetObj.name == "tragetWestWall")
 		{
-			postionCaliberator = objectCollider.bounds.max.z;
-			minWallDimension = objectCollider.bounds.min.z;
-			if( minLimitScale < postionCaliberator )
+			objectMax = objectRenderer.bounds.max.z;
+			objectMin = objectRenderer.bounds.min.z;
+			if( minLimitScale < objectMax )
 			{
 				roomObject.transform.position = new Vector3( roomObject.transform.position.x,
 				                                            roomObject.transform.position.y,
-				                                            roomObject.transform.position.z - postionCaliberator + minLimitScale);
+				                                            roomObject.transform.position.z - objectMax + minLimitScale);
 			}
 			
-			if( -minLimitScale > minWallDimension )
+			if( -minLimitScale > objectMin )
 			{
 				roomObject.transform.position = new Vector3( roomObject.transform.position.x,
 				                                            roomObject.transform.position.y,
-				                                            roomObject.transform.position.z - minWallDimension - minLimitScale);
+				                                            roomObject.transform.position.z - objectMin - minLimitScale);
 			}
 			
 		}
 
 		if ( targetObj.tag == "TragetWall" && canEC )
         {
-			postionCaliberator = objectCollider.bounds.max.y;
-			minWallDimension = objectCollider.bounds.min.y;
+			objectMax = objectRenderer.bounds.max.y;
+			objectMin = objectRenderer.bounds.min.y;
 			
-			if(maxLimitScale < postionCaliberator)
+			if(maxLimitScale < objectMax)
 			{
 				roomObject.transform.position = new Vector3(roomObject.transform.position.x,
-				                                            roomObject.transform.position.y - postionCaliberator + maxLimitScale,
+				                                            roomObject.transform.position.y - objectMax + maxLimitScale,
 				                                            roomObject.transform.position.z);
 			}
 			
-			if(-maxLimitScale > minWallDimension)
+			if(-maxLimitScale > objectMin)
 			{
 				roomObject.transform.position = new Vector3(roomObject.transform.position.x,
-				                                            roomObject.transform.position.y - minWallDimension - maxLimitScale,
+				                                            roomObject.transform.position.y - objectMin - maxLimitScale,
 				                                            roomObject.transform.position.z);
 			}
 
@@ -177,14 +177,14 @@ public class ObjectsAutoFit : MonoBehaviour
 	
 		GameObject brushObj = GameObject.Find("Brush_" + undoObject.name );
 		undoObject.GetComponent<BoxCollider>().enabled = true;
-		Renderer undoObjectCollider = undoObject.GetComponent<Renderer>();
+		Renderer undoObjectRenderer = undoObject.GetComponent<Renderer>();
 		string targetWall = null;
 
 		foreach ( GameObject wall in walls )
 		{
-			wallCollider = wall.GetComponent<Renderer>();
+			wallRenderer = wall.GetComponent<Renderer>();
 
-			if(wallCollider.bounds.Intersects(undoObjectCollider.bounds))
+			if(wallRenderer.bounds.Intersects(undoObjectRenderer.bounds))
 			{
 				
 				switch ( wall.name )
@@ -197,8 +197,8 @@ public class ObjectsAutoFit : MonoBehaviour
 					undoObject.transform.rotation = Quaternion.Euler( undoObject.transform.eulerAngles.x, 
 					                                                 90, 
 					                                                 undoObject.transform.eulerAngles.z );
-					brushObj.transform.position = new Vector3( - undoObjectCollider.bounds.center.x, 
-					                                 undoObjectCollider.bounds.center.y, 
+					brushObj.transform.position = new Vector3( - undoObjectRenderer.bounds.center.x, 
+					                                 undoObjectRenderer.bounds.center.y, 
 					                                 0 );
 					break;
 				case "eastWall":
@@ -209,8 +209,8 @@ public class ObjectsAutoFit : MonoBehaviour
 					undoObject.transform.rotation = Quaternion.Euler( undoObject.transform.eulerAngles.x, 
 					                                                 180, 
 					                                                 undoObject.transform.eulerAngles.z );
-					brushObj.transform.position = new Vector3( undoObjectCollider.bounds.center.z, 
-					                                          undoObjectCollider.bounds.center.y, 
+					brushObj.transform.position = new Vector3( undoObjectRenderer.bounds.center.z, 
+					                                          undoObjectRenderer.bounds.center.y, 
 					                                           0 );
 					break;
 				case "southWall":
@@ -221,8 +221,8 @@ public class ObjectsAutoFit : MonoBehaviour
 					undoObject.transform.rotation = Quaternion.Euler( undoObject.transform.eulerAngles.x, 
 					                                                 -90, 
 					                                                 undoObject.transform.eulerAngles.z );
-					brushObj.transform.position = new Vector3( undoObjectCollider.bounds.center.x, 
-					                                          undoObjectCollider.bounds.center.y, 
+					brushObj.transform.position = new Vector3( undoObjectRenderer.bounds.center.x, 
+					                                          undoObjectRenderer.bounds.center.y, 
 					                                          0 );
 					break;
 				case "westWall":
@@ -233,8 +233,8 @@ public class ObjectsAutoFit : MonoBehaviour
 					undoObject.transform.rotation = Quaternion.Euler( undoObject.transform.eulerAngles.x, 
 					                                                 0, 
 					                                                 undoObject.transform.eulerAngles.z );
-					brushObj.transform.position = new Vector3( - undoObjectCollider.bounds.center.z, 
-					                                          undoObjectCollider.bounds.center.y, 
+					brushObj.transform.position = new Vector3( - undoObjectRenderer.bounds.center.z, 
+					                                          undoObjectRenderer.bounds.center.y, 
 					                                           0 );
 					break;
 				}
