@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using static PlayerRun;
 
-// Jobs 5-12: camera, view, hidden walls, modes, resize, paint, colour copy and photos.
+// Camera, view, hidden walls, modes, resize, paint, colour copy and photos.
 public class CameraWallTests
 {
     static Transform Cam => Camera.main.transform;

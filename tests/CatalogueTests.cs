@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using static PlayerRun;
 
-// Jobs 13-16 and the room objects of job 2: lists from the data folder, bundles, downloads, insert.
+// Lists from the data folder, bundles, downloads, insert, and the room objects of a reopened design.
 public class CatalogueTests
 {
     static bool Locked(string item) => Find(item).transform.GetChild(0).gameObject.activeSelf;

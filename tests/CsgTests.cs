@@ -5,7 +5,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Job 29: Parabox.CSG's Union, Subtract and Intersect on two objects' meshes.
+// Parabox.CSG's Union, Subtract and Intersect on two objects' meshes.
 
 public class CsgTests
 {

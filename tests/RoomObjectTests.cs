@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using static PlayerRun;
 
-// Jobs 17-24: select, move, drop, resize and rotate, duplicate, delete, clear and undo.
+// Select, move, drop, resize and rotate, duplicate, delete, clear and undo.
 public class RoomObjectTests
 {
     // A room with a chair in the middle and a door in the north wall, the list closed (3D view).

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static PlayerRun;
 
-// Jobs 1-4 (start and load) and 25-28 (save, auto-save, exit, user guide) through the Player.
+// Start and load, save, auto-save, exit and the user guide, through the Player.
 public class StartSaveExitTests
 {
     static Color WallColor(string wall) => Find(wall).GetComponent<Renderer>().sharedMaterial.color;

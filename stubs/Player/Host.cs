@@ -1,5 +1,5 @@
 // Stand-in for the Unity player and the Android app around it: starts the activity with the
-// design's extras, runs frames, and turns the command lines of ../shared ENGINE.md (frames, wait,
+// design's extras, runs frames, and turns the command lines that the README lists (frames, wait,
 // touch, key, call, type, set, press, release, show) into input, calls and printed state.
 using System;
 using System.Collections.Generic;
