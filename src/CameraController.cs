@@ -65,15 +65,15 @@ public class CameraController : MonoBehaviour
                 float y = delta.x * rotSpeed * Mathf.Deg2Rad;
                 float x = delta.y * rotSpeed * Mathf.Deg2Rad;
 
-                float ansY = transform.eulerAngles.y;
+                float yRotation = transform.eulerAngles.y;
 
-                if (ansY > 315 || ansY < 45)
+                if (yRotation > 315 || yRotation < 45)
                     Camera.main.transform.position += new Vector3(y, 0, x);
-                else if (ansY > 45 && ansY < 135)
+                else if (yRotation > 45 && yRotation < 135)
                     Camera.main.transform.position += new Vector3(x, 0, -y);
-                else if (ansY > 135 && ansY < 225)
+                else if (yRotation > 135 && yRotation < 225)
                     Camera.main.transform.position += new Vector3(-y, 0f, -x);
-                else if (ansY > 225 && ansY < 315)
+                else if (yRotation > 225 && yRotation < 315)
                     Camera.main.transform.position += new Vector3(-x, 0, y);
 
                 uICanvasController.LimitCameraEnvironment();

@@ -9,7 +9,7 @@ public class FloorDesignListController : MonoBehaviour
     public GameObject categoryContentPanel,floorDesignContentPanel,categoryPrefab,floorDesignPrefab,floorDesignListPanel,closeList,categoryBack;
     GameObject newCategory,newFloorDesign;
     public Scrollbar categoryScroll,floorDesignScroll;
-    Dictionary<string, List<string>>Dict = new Dictionary<string, List<string>>();
+    Dictionary<string, List<string>>floorDesignsByCategory = new Dictionary<string, List<string>>();
     List<string> floorDesignsCategory = new List<string>();
     List<string> floorDesignList = new List<string>();
 
@@ -35,7 +35,7 @@ public class FloorDesignListController : MonoBehaviour
             FloorDesignListDatas data;
             using (System.IO.FileStream file = System.IO.File.Open(filePath, System.IO.FileMode.Open))
                 data = (FloorDesignListDatas)bf.Deserialize(file);
-            Dict = data.FloorDesignList;
+            floorDesignsByCategory = data.FloorDesignList;
             floorDesignsCategory = data.FloorDesignCategory;
 
             foreach (string categoryName in floorDesignsCategory) {
@@ -73,7 +73,7 @@ public class FloorDesignListController : MonoBehaviour
             Destroy(floorDesignContentPanel.transform.GetChild(i).gameObject); 
         }
 
-        Dict.TryGetValue(categoryText.text, out floorDesignList); 
+        floorDesignsByCategory.TryGetValue(categoryText.text, out floorDesignList); 
         floorDesignContentPanel.transform.GetChild(0).gameObject.SetActive(true);
         bool insertVisible = true,unlockVisible = true;
 

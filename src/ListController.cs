@@ -21,7 +21,7 @@ public class ListController : MonoBehaviour
     public Scrollbar categoryScroll;
     public Scrollbar objectScroll;
 
-    Dictionary<string, List<string>> Dict = new Dictionary<string, List<string>>();
+    Dictionary<string, List<string>> objectsByCategory = new Dictionary<string, List<string>>();
     List<string> objectCategory = new List<string>();
     List<string> objectList = new List<string>();
 
@@ -38,7 +38,7 @@ public class ListController : MonoBehaviour
             using (FileStream fileStreams = File.Open(tempPath, FileMode.Open))
                 data = (ObjectsListData)bf.Deserialize(fileStreams);
 
-            Dict = data.ObjectsList;
+            objectsByCategory = data.ObjectsList;
             objectCategory = data.objectsCategory;
 
             DownloadAssetObject tempObject = FindObjectOfType<DownloadAssetObject>();
@@ -88,7 +88,7 @@ public class ListController : MonoBehaviour
             Destroy(objectContentPanel.transform.GetChild(i).gameObject);
         }
 
-        Dict.TryGetValue(cName.text, out objectList);
+        objectsByCategory.TryGetValue(cName.text, out objectList);
         objectContentPanel.transform.GetChild(0).gameObject.SetActive(true);
 
         bool insertObjectPosition = true;

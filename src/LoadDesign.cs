@@ -38,8 +38,8 @@ public class LoadDesign : MonoBehaviour
                     Vector3 userRoomD = new Vector3(data.userRoomDimension.x, data.userRoomDimension.y, data.userRoomDimension.z);
                     Vector3 roomD = new Vector3(data.roomDimension.x, data.roomDimension.y, data.roomDimension.z);
 
-                    GetDatas getValue = FindObjectOfType<GetDatas>();
-                    getValue.area.text = "Area: " + userRoomD.x * userRoomD.y + " sq ft";
+                    GetDatas getDatas = FindObjectOfType<GetDatas>();
+                    getDatas.area.text = "Area: " + userRoomD.x * userRoomD.y + " sq ft";
                     FindObjectOfType<CreateDesign>().CreateRoom(userRoomD, roomD);
                     FindObjectOfType<SaveDesign>().GetDimensions(userRoomD, roomD);
 

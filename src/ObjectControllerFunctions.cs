@@ -147,12 +147,12 @@ public class ObjectControllerFunctions : MonoBehaviour
             }
             if (isAutoFitHeight)
             {
-                StartCoroutine(sotpMoving());
+                StartCoroutine(StopMoving());
             }
         }
     }
 
-    IEnumerator sotpMoving()
+    IEnumerator StopMoving()
     {
         if (roomObj != null)
         {

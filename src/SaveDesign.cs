@@ -287,8 +287,8 @@ public class SaveDesign : MonoBehaviour
 
     public void UploadServer()
     {
-        AndroidJavaClass currentActivity= new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject activity = currentActivity.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaClass unityClass= new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject activity = unityClass.GetStatic<AndroidJavaObject>("currentActivity");
         activity.Call("uploadToServer" );
     }
 
@@ -308,8 +308,8 @@ public class SaveDesign : MonoBehaviour
 
         if( isExitAction )
         {
-            AndroidJavaClass currentActivity= new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject activity = currentActivity.GetStatic<AndroidJavaObject>("currentActivity");
+            AndroidJavaClass unityClass= new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            AndroidJavaObject activity = unityClass.GetStatic<AndroidJavaObject>("currentActivity");
             activity.Call("goBack" );
         }
 

@@ -444,9 +444,9 @@ public class UICanvasController : MonoBehaviour {
             //Adding data to undo actions list
             FindObjectOfType<UndoActions>().SetUndoStack("RoomResize", undoData);
 
-            GetDatas dataRead = FindObjectOfType<GetDatas>();
+            GetDatas getDatas = FindObjectOfType<GetDatas>();
 
-            dataRead.area.text = "Area: " + (length * width) + " sq ft";
+            getDatas.area.text = "Area: " + (length * width) + " sq ft";
 
             lengthValidationText.text = string.Empty;
 			widthValidationText.text = string.Empty;
