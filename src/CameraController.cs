@@ -33,7 +33,7 @@ public class CameraController : MonoBehaviour
         userGuide = FindObjectOfType<UserGuide>();
     }
 
-    //Checking if any UI element is touched
+    //Checking that no UI element is touched
     private bool IsPointerOverRoom(int index)
     {
         PointerEventData pointerEventData = new PointerEventData(EventSystem.current);
